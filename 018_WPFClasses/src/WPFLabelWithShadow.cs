@@ -1,4 +1,3 @@
-using DTOs;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
