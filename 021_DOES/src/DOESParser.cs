@@ -64,7 +64,7 @@ namespace DOES {
                         for (i++; i < s.Length && char.IsDigit(s[i]); i++) ;
                         l.Add((DOESToken.Value, s[b..i], decimal.Parse(s[b..i], CultureInfo.InvariantCulture)));
                     } else if (long.TryParse(s[b..i], NumberStyles.None, CultureInfo.InvariantCulture, out long n))
-                        l.Add((DOESToken.Value, s[b..i], n <= int.MaxValue ? (int)n : n));
+                        l.Add((DOESToken.Value, s[b..i], n <= int.MaxValue ? (object)(int)n : n));
                     else throw Syntax("number too big " + s[b..i]);
                 } else if (c == '"' || c == '{') {
                     i = s.IndexOf(c == '"' ? '"' : '}', i + 1) + 1;
