@@ -22,6 +22,10 @@ namespace DOES {
     /// <summary>Operators on script values and the reflection behind member and static calls.</summary>
     internal static class DOESOps {
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+        // Names already looked up (null: no such type), forgotten when another assembly loads.
+        static DOESOps() {
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => { lock (types) types.Clear(); };
+        }
 
         // The type of that name, System. first, then as written, in the loaded assemblies; null when none.
         internal static Type FindType(string name) {
@@ -31,7 +35,7 @@ namespace DOES {
                 foreach (string n in new[] { "System." + name, name })
                     foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                         if ((tp = a.GetType(n, false, true)) != null) return types[name] = tp;
-                return null;
+                return types[name] = null;
             }
         }
         // Widening order of numbers: int 0 < long 1 < decimal 2 < double 3; -1 when not a number.

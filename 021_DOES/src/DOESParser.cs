@@ -43,8 +43,10 @@ namespace DOES {
         internal static int Skip(string s, int i) {
             while (i < s.Length) {
                 if (char.IsWhiteSpace(s[i])) i++;
-                else if (s[i] == '/' && i + 1 < s.Length && s[i + 1] == '/') i = s.IndexOf('\n', i) < 0 ? s.Length : s.IndexOf('\n', i);
-                else break;
+                else if (s[i] == '/' && i + 1 < s.Length && s[i + 1] == '/') {
+                    i = s.IndexOf('\n', i);
+                    if (i < 0) i = s.Length;
+                } else break;
             }
             return i;
         }

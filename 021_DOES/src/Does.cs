@@ -82,8 +82,8 @@ namespace DOES {
         public IDOESTrace Trace;
         // Stepping state of the running Execute: mode as Trace.Step returned it, and the level it was given at.
         int stepMode, stepLevel;
-        // Level of the frame the running Execute/DoCmd started in; ErrorLine counts its commands only.
-        int runLevel;
+        // Level of the frame the running Execute/DoCmd started in, and the line of its running command.
+        int runLevel, line;
         readonly Dictionary<string, DOESProgram> programs = new Dictionary<string, DOESProgram>();
 
         DOESStackFrame Top { get { return Stack[StackLevel]; } }
@@ -135,9 +135,8 @@ namespace DOES {
 
         // Runs f with the error fields reset; any exception becomes ErrorCode/ErrorMessage and null.
         object Guard(Func<object> f, int mode) {
-            int level = StackLevel, oldMode = stepMode, oldLevel = stepLevel, oldRun = runLevel;
-            ErrorCode = 0; ErrorMessage = ""; ErrorLine = 0;
-            stepMode = mode; stepLevel = level; runLevel = level;
+            int level = StackLevel, oldMode = stepMode, oldLevel = stepLevel, oldRun = runLevel, oldLine = line;
+            stepMode = mode; stepLevel = level; runLevel = level; line = 0;
             try {
                 object v = f();
                 ErrorCode = 0; ErrorMessage = ""; ErrorLine = 0;
@@ -147,9 +146,10 @@ namespace DOES {
                 if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
                 ErrorCode = e is DOESException ? ((DOESException)e).Code : ErrRun;
                 ErrorMessage = e.Message;
+                ErrorLine = line;
                 return null;
             } finally {
-                stepMode = oldMode; stepLevel = oldLevel; runLevel = oldRun;
+                stepMode = oldMode; stepLevel = oldLevel; runLevel = oldRun; line = oldLine;
             }
         }
         // Runs a program in the top frame: the value of its Return, else (last, or a program
@@ -160,7 +160,7 @@ namespace DOES {
             object v = null;
             for (int pc = 0; pc < cmds.Count;) {
                 DOESCommand c = cmds[pc];
-                if (StackLevel == runLevel) ErrorLine = c.Line;
+                if (StackLevel == runLevel) line = c.Line;
                 if (Trace != null && (stepMode == 2 || stepMode == 1 && StackLevel <= stepLevel)) {
                     stepMode = Trace.Step(prg, c.Start);
                     stepLevel = StackLevel;
@@ -205,14 +205,14 @@ namespace DOES {
                         if (c.Jump < 0) throw new DOESException(ErrSyntax, "continue or break outside while");
                     }
                 } catch (DOESException) {
-                    if (StackLevel == runLevel) ErrorLine = c.Line;
+                    if (StackLevel == runLevel) line = c.Line;
                     throw;
                 }
                 p.Commands.Add(c);
                 pos = end;
             }
             if (open.Count > 0) {
-                if (StackLevel == runLevel) ErrorLine = p.Commands[open.Peek()].Line;
+                if (StackLevel == runLevel) line = p.Commands[open.Peek()].Line;
                 throw new DOESException(ErrSyntax, "if or while without end");
             }
             if (programs.Count > 500) programs.Clear();
