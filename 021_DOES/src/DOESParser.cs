@@ -50,7 +50,7 @@ namespace DOES {
             }
             return i;
         }
-        static DOESException Syntax(string message) {
+        internal static DOESException Syntax(string message) {
             return new DOESException(Does.ErrSyntax, "Syntax error: " + message);
         }
         // Literals, names and operators of s; '#' is dropped and '^' read as '.'.
@@ -60,14 +60,15 @@ namespace DOES {
                 char c = s[i];
                 int b = i;
                 if (c == '#') i++;
-                else if (char.IsDigit(c)) {
-                    while (i < s.Length && char.IsDigit(s[i])) i++;
-                    if (i + 1 < s.Length && s[i] == '.' && char.IsDigit(s[i + 1])) {
-                        for (i++; i < s.Length && char.IsDigit(s[i]); i++) ;
-                        l.Add((DOESToken.Value, s[b..i], decimal.Parse(s[b..i], CultureInfo.InvariantCulture)));
-                    } else if (long.TryParse(s[b..i], NumberStyles.None, CultureInfo.InvariantCulture, out long n))
-                        l.Add((DOESToken.Value, s[b..i], n <= int.MaxValue ? (object)(int)n : n));
-                    else throw Syntax("number too big " + s[b..i]);
+                else if (char.IsAsciiDigit(c)) {
+                    while (i < s.Length && char.IsAsciiDigit(s[i])) i++;
+                    bool dec = i + 1 < s.Length && s[i] == '.' && char.IsAsciiDigit(s[i + 1]);
+                    if (dec) for (i++; i < s.Length && char.IsAsciiDigit(s[i]); i++) ;
+                    string num = s[b..i];
+                    object v = dec ? (decimal.TryParse(num, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out decimal m) ? m : null)
+                        : long.TryParse(num, NumberStyles.None, CultureInfo.InvariantCulture, out long n) ? (n <= int.MaxValue ? (object)(int)n : n) : null;
+                    if (v == null) throw Syntax("number too big " + num);
+                    l.Add((DOESToken.Value, num, v));
                 } else if (c == '"' || c == '{') {
                     i = s.IndexOf(c == '"' ? '"' : '}', i + 1) + 1;
                     if (i == 0) throw Syntax("unclosed " + c);

@@ -192,17 +192,17 @@ namespace DOES {
                     int k = p.Commands.Count;
                     if (c.Kind == DOESKind.If || c.Kind == DOESKind.While) open.Push(k);
                     else if (c.Kind == DOESKind.Else) {
-                        if (open.Count == 0 || p.Commands[open.Peek()].Kind != DOESKind.If) throw new DOESException(ErrSyntax, "else without if");
+                        if (open.Count == 0 || p.Commands[open.Peek()].Kind != DOESKind.If) throw DOESParser.Syntax("else without if");
                         p.Commands[open.Pop()].Jump = k;
                         open.Push(k);
                     } else if (c.Kind == DOESKind.End) {
-                        if (open.Count == 0) throw new DOESException(ErrSyntax, "end without if or while");
+                        if (open.Count == 0) throw DOESParser.Syntax("end without if or while");
                         int o = open.Pop();
                         p.Commands[o].Jump = k;
                         if (p.Commands[o].Kind == DOESKind.While) c.Jump = o;
                     } else if (c.Kind == DOESKind.Continue || c.Kind == DOESKind.Break) {
                         c.Jump = open.FirstOrDefault(o => p.Commands[o].Kind == DOESKind.While, -1);
-                        if (c.Jump < 0) throw new DOESException(ErrSyntax, "continue or break outside while");
+                        if (c.Jump < 0) throw DOESParser.Syntax("continue or break outside while");
                     }
                 } catch (DOESException) {
                     if (StackLevel == runLevel) line = c.Line;
@@ -213,7 +213,7 @@ namespace DOES {
             }
             if (open.Count > 0) {
                 if (StackLevel == runLevel) line = p.Commands[open.Peek()].Line;
-                throw new DOESException(ErrSyntax, "if or while without end");
+                throw DOESParser.Syntax("if or while without end");
             }
             if (programs.Count > 500) programs.Clear();
             programs[prg] = p;
