@@ -67,7 +67,7 @@ return NewPrice-Fees-CostPrice;";
         [InlineData("10.40", "10.40 Decimal")]
         [InlineData("\"a;b\"", "a;b String")]
         [InlineData("{2024-05-06 07:08:09}.Second", "9 Int32")]
-        [InlineData("true || FALSE", "True Boolean")]
+        [InlineData("FALSE && zz || true", "True Boolean")]
         [InlineData("1+2*3-(4-2)%3", "5 Int32")]
         [InlineData("7/2", "3 Int32")]
         [InlineData("7/2.0", "3.5 Decimal")]
