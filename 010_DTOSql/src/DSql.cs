@@ -401,11 +401,11 @@ namespace DTOSql
         {
             Type tp = cl.DataType;
             if (tp.Equals(typeof(System.Int64)))
-            { return "bigint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "bigint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Byte[])))
-            { return "varbinary(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "") + "'"); }
+            { return "varbinary(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Boolean)))
-            { return "bit" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? (((Boolean)cl.DefaultValue) ? "1" : "0") : "0")); }
+            { return "bit" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? (((Boolean)cl.DefaultValue) ? "1" : "0") : "0")); }
             else if (tp.Equals(typeof(System.String)))
             {
                 // Strings of length 1 to 250 become fixed char(n) with no NOT NULL or default;
@@ -413,28 +413,28 @@ namespace DTOSql
                 if (cl.MaxLength > 0 && cl.MaxLength < 251)
                 { return "char(" + cl.MaxLength.ToString() + ")"; }
                 else
-                { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "") + "'"); }
+                { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             }
             else if (tp.Equals(typeof(System.DateTime)))
-            { return "datetime" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? DSql.TToCSQL((DateTime)cl.DefaultValue) : "") + "'"); }
+            { return "datetime" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? DSql.TToCSQL((DateTime)cl.DefaultValue) : "") + "'"); }
             else if (tp.Equals(typeof(System.DateTimeOffset)))
-            { return "datetimeoffset" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "") + "'"); }
+            { return "datetimeoffset" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Decimal)))
-            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Double)))
-            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Int32)))
-            { return "int" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "int" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Char[])))
-            { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "") + "'"); }
+            { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Single)))
-            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Int16)))
-            { return "smallint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "smallint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.TimeSpan)))
-            { return "time" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "") + "'"); }
+            { return "time" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Byte)))
-            { return "tinyint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != null ? cl.DefaultValue.ToString() : "0")); }
+            { return "tinyint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Guid)))
             { return "uniqueidentifier"; }
             // Any type not listed above becomes char(10).
