@@ -11,8 +11,9 @@ namespace ARP.Tests.Db {
     public class DMultiSrcTests {
         // Runs the calls FilterBrowseContainer and AmazonProductListCtrl make, on a table whose name
         // holds the engine's quote character, so quoting and doubling must be right to reach it.
+        // Parameters are named without "@", as the DTFilter classes name them.
         // TableExists takes the name as each helper wants it: DMySql the SQL name, DFirebird the stored one.
-        static void RunOn(DbConnection cn, string type, string table, string create, string limitSelect, string param, string existsName) {
+        static void RunOn(DbConnection cn, string type, string table, string create, string limitSelect, string existsName) {
             DbCommand cmd = cn.CreateCommand(); cmd.CommandText = create; cmd.ExecuteNonQuery();
             try {
                 Assert.Equal(type, DMultiSrc.SourceTypeFromConnection(cn));
@@ -24,8 +25,8 @@ namespace ARP.Tests.Db {
                 cmd.CommandText = "insert into " + DMultiSrc.TranTableName(cn, table) + " values (1,'a')"; cmd.ExecuteNonQuery();
                 cmd.CommandText = "insert into " + DMultiSrc.TranTableName(cn, table) + " values (2,'b')"; cmd.ExecuteNonQuery();
                 Assert.Equal(2, DMultiSrc.Select(cn, limitSelect, "").Rows.Count);
-                var parms = new List<DataAccessParameter> { new DataAccessParameter { ParameterName = param, Value = "b" } };
-                DataTable one = DMultiSrc.Select(cn, "Select * from " + DMultiSrc.TranTableName(cn, table) + " Where NM=" + param, parms, "");
+                var parms = new List<DataAccessParameter> { new DataAccessParameter { ParameterName = "p", Value = "b" } };
+                DataTable one = DMultiSrc.Select(cn, "Select * from " + DMultiSrc.TranTableName(cn, table) + " Where NM=@p", parms, "");
                 Assert.Equal(2, System.Convert.ToInt32(Assert.Single(one.Rows.Cast<DataRow>())["ID"]));
             } finally {
                 if (cn is FirebirdSql.Data.FirebirdClient.FbConnection) { DbEnv.DropFirebird((FirebirdSql.Data.FirebirdClient.FbConnection)cn, DMultiSrc.TranTableName(cn, table)); }
@@ -38,7 +39,7 @@ namespace ARP.Tests.Db {
             string t = DbEnv.NewName("q`t");
             Assert.Equal("`" + t.Replace("`", "``") + "`", DMultiSrc.TranTableName(cn, t));
             RunOn(cn, "mysql", t, "create table " + DMultiSrc.TranTableName(cn, t) + " (ID int primary key, NM varchar(5))",
-                "Select * From " + DMultiSrc.TranTableName(cn, t) + " Limit 1000", "@p", DMultiSrc.TranTableName(cn, t));
+                "Select * From " + DMultiSrc.TranTableName(cn, t) + " Limit 1000", DMultiSrc.TranTableName(cn, t));
         }
         [Fact]
         public void EachMethodOnFirebird() {
@@ -46,7 +47,7 @@ namespace ARP.Tests.Db {
             string t = DbEnv.NewName("Q\"T");
             Assert.Equal("\"" + t.Replace("\"", "\"\"") + "\"", DMultiSrc.TranTableName(cn, t));
             RunOn(cn, "firebird", t, "create table " + DMultiSrc.TranTableName(cn, t) + " (ID integer not null primary key, NM varchar(5))",
-                "Select First 1000 * From " + DMultiSrc.TranTableName(cn, t), "@p", t);
+                "Select First 1000 * From " + DMultiSrc.TranTableName(cn, t), t);
         }
         [Fact]
         public void OtherEnginesTypeAndQuoting() {
