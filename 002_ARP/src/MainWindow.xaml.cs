@@ -72,6 +72,7 @@ namespace ARP {
 				}
 				var arp = new ArPEntity();
 				arp.FromXElement(thedata.Root);
+				Document.FileName = Config;
 				Document.ArP = arp;
 			};
 			// Closing is cancelled while Document.CheckChanges() returns false, so unsaved edits
