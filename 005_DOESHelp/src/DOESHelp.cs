@@ -92,7 +92,7 @@ namespace DOESHelp
 
             // PreviewMouseUp fires on any mouse button and starts the default handler for the URL.
             // Any exception from Process.Start is not caught here and goes back to the caller.
-            Link.PreviewMouseUp += (s, a) => { Process.Start("http://help.example"); };
+            Link.PreviewMouseUp += (s, a) => { Process.Start(new ProcessStartInfo("http://help.example") { UseShellExecute = true }); };
 
 
             // One brush is shared by all the "Common" captions. A brush that has not been frozen

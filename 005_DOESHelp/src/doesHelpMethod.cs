@@ -42,7 +42,8 @@ namespace DOESHelp
             {
                 if (!this.ForSelection) return;
                 Window w = Window.GetWindow(this);
-                TextBox tb = w == null ? null : (TextBox)w.GetValue(LastTextBoxProperty);
+                // Before any text box was recorded, the window's focused element is taken.
+                TextBox tb = w == null ? null : (w.GetValue(LastTextBoxProperty) ?? FocusManager.GetFocusedElement(w)) as TextBox;
                 if (tb == null || tb.IsReadOnly || !tb.IsEnabled) return;
                 // Focus comes first, so the box's own change tracking sees the insert as an edit.
                 tb.Focus();

@@ -89,18 +89,20 @@ namespace WPFClasses
     }
 
     /// <summary>
-    /// Lets the user pick one of the strings; returns it, or null when cancelled. With Browse set,
-    /// a button (with the image BrowseImg when given) calls Browse with the selected string.
+    /// Lets the user pick one of the strings; returns it, or null when cancelled or Lst is null.
+    /// With Browse set, a button (with the image BrowseImg when given) calls Browse with the
+    /// selected string.
     /// </summary>
     public static string SelectFromListOfStrings(List<string> Lst, string Title, double Width = 300, double Height = 500, Action<string> Browse = null, string BrowseText = "", string BrowseImg = "")
     {
       string res = null;
+      if (Lst == null) return res;
       DTODialogWindow dlg = new DTODialogWindow() { Title = Title, Width = Width, Height = Height };
       Grid g = new Grid() { Margin = new Thickness(5) };
       g.RowDefinitions.Add(new RowDefinition());
       g.RowDefinitions.Add(new RowDefinition() { Height = new GridLength(33) });
       DTOListBox lb = new DTOListBox() { ItemsSource = Lst };
-      if (Lst != null && Lst.Count > 0) lb.SelectedIndex = 0;
+      if (Lst.Count > 0) lb.SelectedIndex = 0;
       g.Children.Add(lb);
       StackPanel sp = new StackPanel() { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Bottom };
       DTOButton ok = new DTOButton() { Content = "Ok", Width = 70, IsDefault = true, Margin = new Thickness(3, 0, 3, 0) };
@@ -144,8 +146,8 @@ namespace WPFClasses
       sp.Children.Add(key);
       if (!string.IsNullOrWhiteSpace(BuyUrl))
       {
-        Hyperlink hl = new Hyperlink(new Run(dto.Translate("Buy a key", "Купить ключ"))) { NavigateUri = new Uri(BuyUrl, UriKind.RelativeOrAbsolute) };
-        hl.RequestNavigate += (s, a) => { System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(BuyUrl) { UseShellExecute = true }); };
+        Hyperlink hl = new Hyperlink(new Run(dto.Translate("Buy a key", "Купить ключ")));
+        hl.Click += (s, a) => { System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(BuyUrl) { UseShellExecute = true }); };
         sp.Children.Add(new DTOTextBlock() { Margin = new Thickness(0, 5, 0, 5), Inlines = { hl } });
       }
       StackPanel spb = new StackPanel() { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Center };
