@@ -4,6 +4,7 @@ using AzRepricingLib;
 using DTOSys;
 using Xunit;
 namespace ARP.Tests.Entities {
+    [Collection("AppData")]
     public class ArPFileTests {
         [Fact]
         public void DtoarpWrittenAndLoadedBack() {

@@ -8,6 +8,7 @@ using Xunit;
 namespace ARP.Tests.MultiSrcWPF {
     // DMultiSrcWPF.TestConnection / ExecuteSqlCommand on the servers of tests/servers.sh
     // (connection strings: ARP_MYSQL / ARP_FIREBIRD, else the local test databases).
+    [Collection("Firebird")]
     public class DMultiSrcWPFTests {
         static string Conn(string tp, string pwd = null) {
             DbConnectionStringBuilder b = tp == "mysql"
