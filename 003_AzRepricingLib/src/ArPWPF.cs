@@ -86,6 +86,7 @@ namespace AzRepricingLib
             RepricingCtrl.GetFieldsList = (tab) => DMultiSrcWPF.GetFieldsList(ArP.ERPDataType, ArP.ERPConnString, tab);
             RepricingCtrl.BrowseTable = (tab) => DMultiSrcWPF.BrowseTable(ArP.ERPDataType, ArP.ERPConnString, tab);
             RepricingCtrl.GetTableSource = GetTableSource;
+            ShowERP();
         }
 
         /// <summary>
