@@ -144,7 +144,7 @@ namespace DOES {
             return () => {
                 object x = o(), y = v();
                 DOESOps.Set(x, member, y);
-                d.Changed();
+                d.ObjectsWasChanged = true;
                 return y;
             };
         }

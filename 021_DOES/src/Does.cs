@@ -251,18 +251,14 @@ namespace DOES {
             ObjectsWasChanged = true;
             return value;
         }
-        internal void Changed() {
-            ObjectsWasChanged = true;
-        }
         // Calls a DOES function of the top frame or of frame 0 in a new frame holding its parameters.
         internal object Call(string name, object[] args) {
-            DOESNameTable t = Top.Functions.Find(name) >= 0 ? Top.Functions : Stack[0].Functions;
-            int i = t.Find(name);
-            if (i < 0) throw new DOESException(ErrName, "Unknown function: " + name);
-            DOESFunction f = (DOESFunction)t.Table[i].Object;
+            DOESNameTableElement e = Entry(Top.Functions, name) ?? Entry(Stack[0].Functions, name);
+            if (e == null) throw new DOESException(ErrName, "Unknown function: " + name);
+            DOESFunction f = (DOESFunction)e.Object;
             string[] parms = f.Parms;
             if (parms.Length != args.Length) throw new DOESException(ErrSyntax, name + " takes " + parms.Length + " arguments");
-            var frame = new DOESStackFrame { Function = t.Table[i].Name, Objects = new DOESNameTable(PrivateObjectsDefault), Functions = new DOESNameTable() };
+            var frame = new DOESStackFrame { Function = e.Name, Objects = new DOESNameTable(PrivateObjectsDefault), Functions = new DOESNameTable() };
             for (int k = 0; k < parms.Length; k++) frame.Objects.Add(parms[k], args[k], true);
             Stack.Add(frame);
             try {

@@ -1,19 +1,19 @@
 using System;
 using System.Data.Common;
+using ARP.Tests.Db;
 using DTOMultiSourceWPF;
 using FirebirdSql.Data.FirebirdClient;
 using MySql.Data.MySqlClient;
 using Xunit;
 
 namespace ARP.Tests.MultiSrcWPF {
-    // DMultiSrcWPF.TestConnection / ExecuteSqlCommand on the servers of tests/servers.sh
-    // (connection strings: ARP_MYSQL / ARP_FIREBIRD, else the local test databases).
+    // DMultiSrcWPF.TestConnection / ExecuteSqlCommand on the servers of tests/servers.sh (DbEnv).
     [Collection("Firebird")]
     public class DMultiSrcWPFTests {
         static string Conn(string tp, string pwd = null) {
             DbConnectionStringBuilder b = tp == "mysql"
-                ? new MySqlConnectionStringBuilder(Environment.GetEnvironmentVariable("ARP_MYSQL") ?? "Server=127.0.0.1;Port=3306;Database=arp_test;Uid=arp;Pwd=arp;")
-                : new FbConnectionStringBuilder(Environment.GetEnvironmentVariable("ARP_FIREBIRD") ?? "DataSource=127.0.0.1;Port=3050;Database=/var/lib/firebird/3.0/data/arp_test.fdb;User=ARP;Password=arp;Charset=UTF8;Pooling=false");
+                ? new MySqlConnectionStringBuilder(DbEnv.MySql)
+                : new FbConnectionStringBuilder(DbEnv.Firebird);
             if (pwd != null) b["Password"] = pwd;
             return b.ConnectionString;
         }
@@ -33,7 +33,7 @@ namespace ARP.Tests.MultiSrcWPF {
         [Theory, InlineData("mysql"), InlineData(" Firebird ")]
         public void GoodConnection_TestsEmpty_AndRunsCommand(string dbtp) {
             string tp = dbtp.Trim().ToLower(), cs = Conn(tp);
-            string tab = "T_MSW" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
+            string tab = DbEnv.NewName("T_MSW");
             Assert.Equal("", DMultiSrcWPF.TestConnection(dbtp, cs));
             Assert.Equal("", DMultiSrcWPF.ExecuteSqlCommand(dbtp, cs, "create table " + tab + " (n integer)"));
             try {
