@@ -71,6 +71,11 @@ namespace DOES {
                 "<" => x < y, ">" => x > y, "<=" => x <= y, ">=" => x >= y, "==" => x == y, _ => x != y
             };
         }
+        // The operator methods that a type defines, as C# reaches them.
+        static readonly Dictionary<string, string> opMethods = new Dictionary<string, string> {
+            ["+"] = "op_Addition", ["-"] = "op_Subtraction", ["*"] = "op_Multiply", ["/"] = "op_Division", ["%"] = "op_Modulus",
+            ["<"] = "op_LessThan", [">"] = "op_GreaterThan", ["<="] = "op_LessThanOrEqual", [">="] = "op_GreaterThanOrEqual"
+        };
         // a op b: numbers widened to the wider type, + joins strings, == != on any values, comparisons on values of one type.
         internal static object Binary(string op, object a, object b) {
             int ra = Rank(a?.GetType()), rb = Rank(b?.GetType());
@@ -87,6 +92,10 @@ namespace DOES {
             if (op == "!=") return !Equals(a, b);
             if (op.Length <= 2 && "<>".Contains(op[0]) && a is IComparable c && b != null && a.GetType() == b.GetType())
                 return Num(op, c.CompareTo(b), 0);
+            if (opMethods.TryGetValue(op, out string om)) {
+                MethodInfo m = Best(new[] { a?.GetType(), b?.GetType() }.Where(x => x != null).SelectMany(x => x.GetMethods(BindingFlags.Public | BindingFlags.Static)), om, new[] { a, b }, out object[] ab);
+                if (m != null) return m.Invoke(null, ab);
+            }
             throw new DOESException(Does.ErrType, "Operator " + op + " does not take " + TypeName(a) + " and " + TypeName(b));
         }
         // Converts v to t: the cost (0 as it is, 1 a wider number, 2 another conversion) and the value; -1 when it can't.
@@ -148,27 +157,50 @@ namespace DOES {
             if (p != null) p.SetValue(target, r);
             else f.SetValue(target, r);
         }
-        // o.name(args): the method of that name and argument count whose arguments convert at the least cost.
-        internal static object Call(object o, string name, object[] args) {
-            Type t = Target(o, name, out object target, out BindingFlags flags);
-            MethodInfo best = null;
-            object[] bestArgs = null;
-            int bestCost = int.MaxValue;
-            foreach (MethodInfo m in t.GetMethods(flags)) {
-                ParameterInfo[] ps = m.GetParameters();
-                if (!string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase) || m.IsGenericMethodDefinition || ps.Length != args.Length) continue;
-                object[] a = new object[args.Length];
-                int cost = 0;
-                for (int i = 0; i < ps.Length && cost >= 0; i++) {
-                    int c = To(args[i], ps[i].ParameterType, out a[i]);
+        // Converts args to the parameters ps: as they are, or (expand) with the parameters left out at their defaults and
+        // the rest in the params array; the cost (an expanded form after every plain one) and the values, -1 when they don't fit.
+        static int Bind(ParameterInfo[] ps, object[] args, bool expand, out object[] a) {
+            int n = ps.Length, cost = expand ? 100 : 0;
+            a = new object[n];
+            if (expand && n > 0 && ps[n - 1].ParameterType.IsArray && ps[n - 1].IsDefined(typeof(ParamArrayAttribute))) {
+                Type et = ps[--n].ParameterType.GetElementType();
+                Array rest = Array.CreateInstance(et, Math.Max(0, args.Length - n));
+                for (int i = 0; i < rest.Length && cost >= 0; i++) {
+                    int c = To(args[n + i], et, out object r);
                     cost = c < 0 ? -1 : cost + c;
+                    if (c >= 0) rest.SetValue(r, i);
                 }
-                if (cost >= 0 && cost < bestCost) {
-                    best = m;
-                    bestArgs = a;
-                    bestCost = cost;
+                a[n] = rest;
+            } else if (args.Length > n || !expand && args.Length < n) return -1;
+            for (int i = 0; i < n && cost >= 0; i++) {
+                int c = i < args.Length ? To(args[i], ps[i].ParameterType, out a[i]) : ps[i].HasDefaultValue ? 0 : -1;
+                if (i >= args.Length) a[i] = ps[i].DefaultValue;
+                cost = c < 0 ? -1 : cost + c;
+            }
+            return cost;
+        }
+        // The method of that name whose arguments convert at the least cost, with the converted arguments; null when none fits.
+        static MethodInfo Best(IEnumerable<MethodInfo> methods, string name, object[] args, out object[] bestArgs) {
+            MethodInfo best = null;
+            bestArgs = null;
+            int bestCost = int.MaxValue;
+            foreach (MethodInfo m in methods) {
+                if (!string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase) || m.IsGenericMethodDefinition) continue;
+                foreach (bool expand in new[] { false, true }) {
+                    int cost = Bind(m.GetParameters(), args, expand, out object[] a);
+                    if (cost >= 0 && cost < bestCost) {
+                        best = m;
+                        bestArgs = a;
+                        bestCost = cost;
+                    }
                 }
             }
+            return best;
+        }
+        // o.name(args): the method of that name whose arguments convert at the least cost.
+        internal static object Call(object o, string name, object[] args) {
+            Type t = Target(o, name, out object target, out BindingFlags flags);
+            MethodInfo best = Best(t.GetMethods(flags), name, args, out object[] bestArgs);
             if (best == null) throw new DOESException(Does.ErrMember, "Unknown member: " + t.Name + "." + name + " with " + args.Length + " arguments");
             return best.Invoke(target, bestArgs);
         }

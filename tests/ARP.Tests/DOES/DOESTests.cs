@@ -88,6 +88,21 @@ return NewPrice-Fees-CostPrice;";
         }
 
         [Theory]
+        [InlineData("{2024-05-06 10:00:00} - {2024-05-01 00:00:00}", "5.10:00:00 TimeSpan")]
+        [InlineData("{2024-05-01 00:00:00} + ({2024-05-06 10:00:00} - {2024-05-01 00:00:00})", "05/06/2024 10:00:00 DateTime")]
+        [InlineData("\"a,b\".Split(\",\").Length", "2 Int32")]
+        [InlineData("String.Join(\"-\", \"a\", \"b\")", "a-b String")]
+        public void TypeOperatorsDefaultsAndParamsAsInCSharp(string expr, string expected) {
+            Assert.Equal(expected, Show(NewDoes().DoCmd(expr)));
+        }
+        [Fact]
+        public void OperatorTheTypesDoNotDefineFails() {
+            var d = NewDoes();
+            Assert.Null(d.DoCmd("{2024-05-06 10:00:00} * 2"));
+            Assert.Equal("Operator * does not take DateTime and Int32", d.ErrorMessage);
+        }
+
+        [Theory]
         [InlineData("x=5; if x>3; r=\"big\"; else; r=\"small\"; end; Return r;", "big String")]
         [InlineData("x=1; if x>3; r=\"big\"; else; r=\"small\"; end; Return r;", "small String")]
         [InlineData("i=0; s=0; while i<10; i=i+1; if i==3; continue; end; if i==6; break; end; s=s+i; end; return s;", "12 Int32")]
