@@ -6,7 +6,6 @@
 //   <folder>/reports/<id>.txt        a generated report (the data as it was when requested)
 // A missing folder or an unknown id gives a response without a result.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using MarketplaceWebService.Model;
 
@@ -14,13 +13,9 @@ namespace MarketplaceWebService
 {
 	public class MarketplaceWebServiceClient
 	{
-		private string accessKey;
-		private string secretKey;
 		private MarketplaceWebServiceConfig config;
 
 		public MarketplaceWebServiceClient(string awsAccessKeyId, string awsSecretAccessKey, MarketplaceWebServiceConfig config) {
-			accessKey = awsAccessKeyId;
-			secretKey = awsSecretAccessKey;
 			this.config = config;
 		}
 

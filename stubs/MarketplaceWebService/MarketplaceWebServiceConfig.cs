@@ -7,11 +7,8 @@ namespace MarketplaceWebService
 	{
 		public string ServiceURL { get; set; }
 
-		private string userAgent = "";
-
-		// Kept like the real client keeps it; a local folder reads no header.
+		// A local folder reads no header.
 		public void SetUserAgentHeader(string applicationName, string applicationVersion, string programmingLanguage) {
-			userAgent = applicationName + "/" + applicationVersion + " (Language=" + programmingLanguage + ")";
 		}
 	}
 }

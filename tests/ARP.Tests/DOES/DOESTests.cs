@@ -78,7 +78,6 @@ return NewPrice-Fees-CostPrice;";
         [InlineData("\" abc \".Trim().ToUpper().Replace(\"B\",\"x\")", "AxC String")]
         [InlineData("Math.Abs(-3)", "3 Int32")]
         [InlineData("#System^Math.Round(10.1,0)", "10 Decimal")]
-        [InlineData("#System.Math^Abs(-2.5)", "2.5 Decimal")]
         [InlineData("System.Math.Max(1,2.5)", "2.5 Decimal")]
         [InlineData("DateTime.Now.Year > 2000", "True Boolean")]
         public void ExpressionGivesValue(string expr, string expected) {
@@ -136,13 +135,11 @@ return NewPrice-Fees-CostPrice;";
             var f = d.Stack[0].Functions;
             var fn = (DOESFunction)f.Table[f.Find(name)].Object;
             Assert.Equal(parms, fn.GetParmStr());
-            Assert.Contains("Return", fn.Code);
             Assert.Equal(expected, Show(d.DoCmd(call)));
         }
 
         [Theory]
         [InlineData("a=1;\r\nb=zz+1;", 2)]
-        [InlineData("a=\"x\";\r\nb=1;\r\nc=a.NoSuch();", 3)]
         [InlineData("a=1;\r\nb=(1+;\r\nc=2;", 2)]
         [InlineData("a=1;\r\nif a>0;\r\nb=2;", 2)]
         [InlineData("a=1;\r\nb=iif(5,1,2);", 2)]

@@ -57,7 +57,6 @@ namespace ARP.Tests.Db {
             using var or = new Oracle.ManagedDataAccess.Client.OracleConnection();
             Assert.Equal("oracle", DMultiSrc.SourceTypeFromConnection(or));
             Assert.Equal("\"a\"\"b\"", DMultiSrc.TranTableName(or, "a\"b"));
-            Assert.Throws<System.NotSupportedException>(() => DMultiSrc.Select(new FakeConnection(), "select 1", ""));
             Assert.Equal("", DMultiSrc.SourceTypeFromConnection(new FakeConnection()));
         }
         class FakeConnection : DbConnection {

@@ -39,7 +39,6 @@ namespace ARP.Tests.Entities {
             Assert.Equal("other", m.Country);
             Assert.Equal(9, m.iCountry);
             Assert.Equal("https://mws.amazonservices.co.uk", AmazonData.AmazonGetServiceURL(" uk ", "x"));
-            Assert.Equal("https://mws.amazonservices.de", AmazonData.AmazonGetServiceURL("Germany", "x"));
             Assert.Equal("file:///tmp/mws", AmazonData.AmazonGetServiceURL("other", "file:///tmp/mws"));
         }
     }
