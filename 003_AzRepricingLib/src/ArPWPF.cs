@@ -104,6 +104,7 @@ namespace AzRepricingLib
                 arp.ERPSourcePropertiesChanged();
                 MWCCtrl.Bind(arp.AmazonMWC);
                 ERPGrid.DataContext = arp;
+                RepricingCtrl.ctrDefFilter.Clear();
                 RepricingCtrl.Bind(arp.Repricing);
                 ShowERP();
                 HasChanges = false;
@@ -228,6 +229,21 @@ namespace AzRepricingLib
             SaveFileDialog dlg = new SaveFileDialog() { Filter = FileFilter, FilterIndex = 1, DefaultExt = ".dtoarp", FileName = Path.GetFileName(filename) };
             if (dlg.ShowDialog() != true || !Write(dlg.FileName)) return false;
             FileName = dlg.FileName;
+            return true;
+        }
+
+        /// <summary>
+        /// Asks, then deletes the document's file; WPF_Document blanks the form after it.
+        /// </summary>
+        public override bool Delete()
+        {
+            if (MessageBox.Show("Delete configuration file " + filename + "?", "?", MessageBoxButton.YesNo) != MessageBoxResult.Yes) return false;
+            try { File.Delete(filename); }
+            catch (Exception e)
+            {
+                MessageBox.Show("Couldn't delete configuration file " + filename + " (" + e.Message + ")");
+                return false;
+            }
             return true;
         }
 

@@ -11,7 +11,7 @@ namespace DOESHelp
     public class doesHelpMethod : Button
     {
         /// <summary>
-        /// The text box of a window that last had keyboard focus (kept on the window).
+        /// The editable text box of a window that last had keyboard focus (kept on the window).
         /// </summary>
         public static readonly DependencyProperty LastTextBoxProperty = DependencyProperty.RegisterAttached("LastTextBox", typeof(TextBox), typeof(doesHelpMethod));
 
@@ -20,7 +20,7 @@ namespace DOESHelp
             EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotKeyboardFocusEvent, new KeyboardFocusChangedEventHandler((s, a) =>
             {
                 Window w = Window.GetWindow((TextBox)s);
-                if (w != null) w.SetValue(LastTextBoxProperty, s);
+                if (w != null && !((TextBox)s).IsReadOnly) w.SetValue(LastTextBoxProperty, s);
             }));
         }
 

@@ -68,6 +68,15 @@ namespace DTOMultiSourceWPF
                         if (cn.State != ConnectionState.Open) return "Can not connect. Unknown problem.";
                     }
                     break;
+                case "msaccess":
+                    using (OleDbConnection cn = new OleDbConnection(ConnStr))
+                    {
+                        try { cn.Open(); }
+                        catch (Exception ex) { return ex.Message; }
+
+                        if (cn.State != ConnectionState.Open) return "Can not connect. Unknown problem.";
+                    }
+                    break;
                 case "firebird":
                     using (FbConnection cn = new FbConnection(ConnStr))
                     {

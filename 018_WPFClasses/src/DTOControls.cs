@@ -173,8 +173,10 @@ namespace WPFClasses
     void ShowValue()
     {
       showing = true;
-      ctrDate.SelectedDate = SelectedDate == null ? (DateTime?)null : SelectedDate.Value.Date;
-      ctrTime.Text = SelectedDate == null ? "" : SelectedDate.Value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
+      // DateTime.MinValue is "no date" too (dto.IsDateTimeEmpty).
+      bool empty = dto.IsDateTimeEmpty(SelectedDate);
+      ctrDate.SelectedDate = empty ? (DateTime?)null : SelectedDate.Value.Date;
+      ctrTime.Text = empty ? "" : SelectedDate.Value.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
       showing = false;
     }
 

@@ -139,6 +139,16 @@ namespace WPFClasses
             TBDescription.Background = brush;
             // Bound to this control, so the button follows ClearVisibility notifications.
             CMClear.SetBinding(Button.VisibilityProperty, new Binding("ClearVisibility") { Source = this });
+            // Clearing undoes what an accept sets; the filter tree is kept.
+            CMClear.Click += (s, a) =>
+            {
+                EWhere = null;
+                Description = "";
+                TBDescription.Text = "";
+                NotifyPropertyChanged("EWhere");
+                NotifyPropertyChanged("Description");
+                NotifyPropertyChanged("ClearVisibility");
+            };
         }
 
         public virtual void CMFilter_Click(object sender, RoutedEventArgs e)
