@@ -71,7 +71,7 @@ namespace DOES {
                 "<" => x < y, ">" => x > y, "<=" => x <= y, ">=" => x >= y, "==" => x == y, _ => x != y
             };
         }
-        // The operator methods that a type defines, as C# reaches them.
+        // The operator methods that a type other than a number defines, as C# reaches them.
         static readonly Dictionary<string, string> opMethods = new Dictionary<string, string> {
             ["+"] = "op_Addition", ["-"] = "op_Subtraction", ["*"] = "op_Multiply", ["/"] = "op_Division", ["%"] = "op_Modulus",
             ["<"] = "op_LessThan", [">"] = "op_GreaterThan", ["<="] = "op_LessThanOrEqual", [">="] = "op_GreaterThanOrEqual"
@@ -93,7 +93,7 @@ namespace DOES {
             if (op.Length <= 2 && "<>".Contains(op[0]) && a is IComparable c && b != null && a.GetType() == b.GetType())
                 return Num(op, c.CompareTo(b), 0);
             if (opMethods.TryGetValue(op, out string om)) {
-                MethodInfo m = Best(new[] { a?.GetType(), b?.GetType() }.Where(x => x != null).SelectMany(x => x.GetMethods(BindingFlags.Public | BindingFlags.Static)), om, new[] { a, b }, out object[] ab);
+                MethodInfo m = Best(new[] { a?.GetType(), b?.GetType() }.Where(x => x != null && Rank(x) < 0).SelectMany(x => x.GetMethods(BindingFlags.Public | BindingFlags.Static)), om, new[] { a, b }, out object[] ab);
                 if (m != null) return m.Invoke(null, ab);
             }
             throw new DOESException(Does.ErrType, "Operator " + op + " does not take " + TypeName(a) + " and " + TypeName(b));
