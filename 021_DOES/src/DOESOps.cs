@@ -158,7 +158,8 @@ namespace DOES {
             else f.SetValue(target, r);
         }
         // Converts args to the parameters ps: as they are, or (expand) with the parameters left out at their defaults and
-        // the rest in the params array; the cost (an expanded form after every plain one) and the values, -1 when they don't fit.
+        // the rest in the params array; the cost (an expanded form after every plain one) and the values, -1 when they don't
+        // fit or when expanding leaves nothing out and fills no params array (the plain form is that match).
         static int Bind(ParameterInfo[] ps, object[] args, bool expand, out object[] a) {
             int n = ps.Length, cost = expand ? 100 : 0;
             a = new object[n];
@@ -171,7 +172,7 @@ namespace DOES {
                     if (c >= 0) rest.SetValue(r, i);
                 }
                 a[n] = rest;
-            } else if (args.Length > n || !expand && args.Length < n) return -1;
+            } else if (args.Length > n || (expand ? args.Length == n : args.Length < n)) return -1;
             for (int i = 0; i < n && cost >= 0; i++) {
                 int c = i < args.Length ? To(args[i], ps[i].ParameterType, out a[i]) : ps[i].HasDefaultValue ? 0 : -1;
                 if (i >= args.Length) a[i] = ps[i].DefaultValue;
@@ -186,8 +187,9 @@ namespace DOES {
             int bestCost = int.MaxValue;
             foreach (MethodInfo m in methods) {
                 if (!string.Equals(m.Name, name, StringComparison.OrdinalIgnoreCase) || m.IsGenericMethodDefinition) continue;
+                ParameterInfo[] ps = m.GetParameters();
                 foreach (bool expand in new[] { false, true }) {
-                    int cost = Bind(m.GetParameters(), args, expand, out object[] a);
+                    int cost = Bind(ps, args, expand, out object[] a);
                     if (cost >= 0 && cost < bestCost) {
                         best = m;
                         bestArgs = a;
