@@ -234,7 +234,7 @@ namespace SelveVia
                     var file = dtowpf.SelectFromListOfStrings(fileList, "Select file");
                     // Pushing the new text to the source runs the Table validation rule, which
                     // resets the column fields and the filter.
-                    if (!string.IsNullOrWhiteSpace(file)) { txTable.Text = file; txTable.GetBindingExpression(TextBox.TextProperty)?.UpdateSource(); }
+                    if (!string.IsNullOrWhiteSpace(file)) { txTable.Text = file; txTable.GetBindingExpression(TextBox.TextProperty)?.UpdateSource(); } else return;
                 }
                 else
                 {
@@ -245,11 +245,10 @@ namespace SelveVia
                     if (tabList == null) return;
                     if (tabList.Count == 0) { MessageBox.Show("No tables"); return; }
                     var tab = dtowpf.SelectFromListOfStrings(tabList, "Select a table", 300, 500, BrowseTable, "Browse table", "pack://application:,,,/WPFClasses;component/Images/BROWSE.png");
-                    if (!string.IsNullOrWhiteSpace(tab)) { txTable.Text = tab.Trim(); txTable.GetBindingExpression(TextBox.TextProperty)?.UpdateSource(); }
+                    if (!string.IsNullOrWhiteSpace(tab)) { txTable.Text = tab.Trim(); txTable.GetBindingExpression(TextBox.TextProperty)?.UpdateSource(); } else return;
                 }
 
-                // This repeats the push even when nothing was picked, so the dependent fields are
-                // reset on every completed click.
+                // A cancelled pick returned above, so this repeat runs only after a table was picked.
                 txTable.GetBindingExpression(TextBox.TextProperty)?.UpdateSource();
                 SetModified(this);
             };

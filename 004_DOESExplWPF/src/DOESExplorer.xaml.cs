@@ -6,6 +6,7 @@ using DOES;
 using System.Reflection;
 using System.Windows;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Win32;
 using System.ComponentModel;
@@ -140,8 +141,11 @@ namespace DOESExplWPF
 			}
 			return true;
 		}
-		private void ObjectMembers(TreeViewItem _pitem, object _obj)
+		private void ObjectMembers(TreeViewItem _pitem, object _obj, HashSet<object> _seen = null)
 		{
+			// Objects already shown are not expanded again, so members that refer back do not
+			// recurse without end.
+			(_seen = _seen ?? new HashSet<object>(ReferenceEqualityComparer.Instance)).Add(_obj);
 			foreach(MemberInfo info in _obj.GetType().GetMembers())
 			{
 				if(info.MemberType != MemberTypes.Field && info.MemberType != MemberTypes.Property)
@@ -170,9 +174,9 @@ namespace DOESExplWPF
 				_item.Header = info.Name + " = " + (val == null ? "null" : val.ToString());
 				_pitem.Items.Add(_item);
 				_pitem.IsExpanded = true;
-				if(val != null)
+				if(val != null && !_seen.Contains(val))
 				{
-					ObjectMembers(_item, val);
+					ObjectMembers(_item, val, _seen);
 				}
 			}
 		}
@@ -387,7 +391,7 @@ namespace DOESExplWPF
 			ObjectsRefresh();
 			FunctionsRefresh();
 
-			SScroll.ScrollToEnd();
+			SRScroll.ScrollToEnd();
 
 			((DOESTrace)oDoes.Trace).DoClose = true;
 			((DOESTrace)oDoes.Trace).Close();

@@ -104,12 +104,12 @@ namespace DOESExplWPF
                 // Tag 0 means that selecting an assembly node does not overwrite the Type box.
                 tvi.Tag = 0;
                 // Exported types are the public types that are visible outside their assembly.
-                foreach (Type type in asbl.GetExportedTypes())
+                foreach (Type type in ExportedTypes(asbl))
                 {
                     // GetConstructors with no arguments returns only public instance constructors.
                     System.Reflection.ConstructorInfo[] tc = type.GetConstructors();
                     bool ok = false;
-                    if (tc.Count() > 0)
+                    if (tc.Count() > 0 && !type.ContainsGenericParameters)
                     {
                         ok = true;
                     }
@@ -135,6 +135,13 @@ namespace DOESExplWPF
                     }
                 }
             }
+        }
+
+        // The exported types of asbl; none when it is dynamic or its types cannot be loaded.
+        private static Type[] ExportedTypes(System.Reflection.Assembly asbl)
+        {
+            try { return asbl.GetExportedTypes(); }
+            catch (Exception) { return Type.EmptyTypes; }
         }
 
         private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
@@ -150,16 +151,25 @@ namespace DTOData {
                                 long.TryParse(val, out cv);
                                 pv = cv;
                             }
+                            else if (pi.PropertyType.IsEnum) {
+                                // An enum is written as its name.
+                                object cv = null;
+                                Enum.TryParse(pi.PropertyType, val, out cv);
+                                pv = cv;
+                            }
                             else {
                                 // Nullable types implement no interfaces, so bool? or DateTime?
                                 // values are skipped here and not restored.
                                 if (!pi.PropertyType.GetInterfaces().Contains(typeof(IConvertible))) {
                                     continue;
                                 }
-                                // With a null provider, the conversion uses the current culture.
-                                pv = Convert.ChangeType(val, pi.PropertyType, null);
+                                // The text was written in XML's invariant form.
+                                pv = Convert.ChangeType(val, pi.PropertyType, CultureInfo.InvariantCulture);
                             }
-                            pi.SetValue(o, pv);
+                            // A computed property without a setter is written but not read back.
+                            if (pi.CanWrite) {
+                                pi.SetValue(o, pv);
+                            }
                         }
                     }
                 }
@@ -185,7 +195,7 @@ namespace DTOData {
                         ((DTOEntity)ov).Clear();
                     }
                 }
-                else {
+                else if (pi.CanWrite) {
                     pi.SetValue(o, DTOSys.dto.GetEmpty(pi.PropertyType));
                 }
             }

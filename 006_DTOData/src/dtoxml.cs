@@ -4,8 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Dynamic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Schema;
 using DTOSys;
@@ -371,8 +373,12 @@ namespace DTOData
                         long.TryParse(s, out l);
                         value = l;
                     }
+                    else if (t.IsEnum)
+                        value = Enum.Parse(t, s);
+                    else if (t == typeof(TimeSpan))
+                        value = XmlConvert.ToTimeSpan(s);
                     else
-                        value = Convert.ChangeType(s, t, null);
+                        value = Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
                     ((IDictionary<String, Object>)o).Add(name.Value, value);
                 }
                 oc.Add(o);

@@ -313,7 +313,7 @@ namespace DTOMultiSourceWPF
                         // The table name is embedded as a string literal, so single quotes are
                         // doubled. For example, O'Brien becomes 'O''Brien'. Leading and trailing
                         // blanks are trimmed before the comparison.
-                        try { dt = DSql.Select(cn, "select a.name as nm,c.name as tp from sys.columns a join sys.tables b on a.object_id=b.object_id join sys.types c on a.system_type_id=c.system_type_id where b.name='" + table.Trim().Replace("'", "''") + "'", ""); }
+                        try { dt = DSql.Select(cn, "select a.name as nm,c.name as tp from sys.columns a join sys.tables b on a.object_id=b.object_id join sys.types c on a.user_type_id=c.user_type_id where b.name='" + table.Trim().Replace("'", "''") + "'", ""); }
                         catch (Exception ex) { MessageBox.Show(ex.Message); return null; }
                         using (dt)
                         {
@@ -362,7 +362,7 @@ namespace DTOMultiSourceWPF
                         // default. Backslashes are therefore doubled before quotes are doubled.
                         // Doing it in the other order would leave a trailing backslash able to
                         // escape the closing quote.
-                        try { dt = DMySql.Select(cn, "Select column_name as nm,data_type as tp from information_schema.columns where table_name='" + table.Trim().Replace("\\", "\\\\").Replace("'", "''") + "'", ""); }
+                        try { dt = DMySql.Select(cn, "Select column_name as nm,data_type as tp from information_schema.columns where table_schema=database() and table_name='" + table.Trim().Replace("\\", "\\\\").Replace("'", "''") + "'", ""); }
                         catch (Exception ex) { MessageBox.Show(ex.Message); return null; }
                         using (dt)
                         {

@@ -70,7 +70,7 @@ namespace DTOMultiSourceWPF {
         string tb = Table ?? "";
         // In Oracle, ROWNUM is applied before any ORDER BY, so this yields some 1000 rows, not a
         // sorted first 1000.
-        if (CN is Oracle.ManagedDataAccess.Client.OracleConnection) { SQL = "Select * from \"" + tb.Replace("\"", "\"\"") + "\" Where ROWNUM<=1000" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " and " + AddWhere); }
+        if (CN is Oracle.ManagedDataAccess.Client.OracleConnection) { SQL = "Select * from \"" + tb.Replace("\"", "\"\"") + "\" Where ROWNUM<=1000" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " and (" + AddWhere + ")"); }
         else if (CN is MySql.Data.MySqlClient.MySqlConnection)     { SQL = "Select * From `" + tb.Replace("`", "``") + "`" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " Where " + AddWhere) + " Limit 1000"; }
         else if (CN is System.Data.OleDb.OleDbConnection)          { SQL = "Select Top 1000 * From [" + tb.Replace("]", "]]") + "]" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " Where " + AddWhere); }
         else if (CN is FirebirdSql.Data.FirebirdClient.FbConnection){ SQL = "Select First 1000 * From \"" + tb.Replace("\"", "\"\"") + "\"" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " Where " + AddWhere); }

@@ -244,6 +244,8 @@ namespace DTOOracle
         {
             using (OracleCommand cmd = new OracleCommand(Command))
             {
+                // Named parameters bind by name, as in the Select overload that takes them.
+                cmd.BindByName = true;
                 foreach (DataAccessParameter parm in Parameters)
                 {
                     cmd.Parameters.Add(parm.ParameterName, parm.Value);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -132,8 +133,7 @@ namespace DTOSql
             }
         }
         /// <summary>
-        /// Returns true if any table name begins with the given text, so "orders" also matches
-        /// "orders_archive".
+        /// Returns true if a table has the given name; "orders" does not match "orders_archive".
         /// </summary>
         public static Boolean TableExists(SqlConnection cn, String _tbl, String dbname = "")
         {
@@ -146,13 +146,11 @@ namespace DTOSql
             {
                 cmd.CommandText = "Select TABLE_NAME from ";
                 cmd.CommandText += dbname + "INFORMATION_SCHEMA.TABLES";
-                // The length is written into the SQL and the name is passed as a parameter; e.g.
-                // "users" gives SubString(table_name,1,5)=@tbl.
-                cmd.CommandText += " Where SubString(table_name,1," + _tbl.Length.ToString().Trim() + ")=@tbl";
+                // The name is passed as a parameter.
+                cmd.CommandText += " Where table_name=@tbl";
                 cmd.Parameters.AddWithValue("@tbl", _tbl);
                 cmd.Connection = cn;
-                // ExecuteScalar reads only the first row, so several prefix matches still count as
-                // one hit.
+                // ExecuteScalar reads only the first row.
                 String dt = (String)cmd.ExecuteScalar();
                 if (dt == null || dt.Trim() == "")
                 { return false; }
@@ -218,7 +216,8 @@ namespace DTOSql
             }
         }
         /// <summary>
-        /// Formats as "yyyy-MM-dd HH:mm:ss"; e.g. 5 March 2024 9:07:02 gives "2024-03-05 09:07:02".
+        /// Formats as ISO 8601 "yyyy-MM-ddTHH:mm:ss", which SQL Server reads the same under any
+        /// language or date format; e.g. 5 March 2024 9:07:02 gives "2024-03-05T09:07:02".
         /// </summary>
         public static String TToCSQL(DateTime _Dt)
         {
@@ -227,7 +226,7 @@ namespace DTOSql
             if (_Dt < new DateTime(1753, 1, 1))
             { return ""; }
             // Milliseconds are dropped, so two times within the same second format the same.
-            return _Dt.Year.ToString().Trim() + "-" + _Dt.Month.ToString().Trim().PadLeft(2, '0') + "-" + _Dt.Day.ToString().Trim().PadLeft(2, '0') + " " + _Dt.Hour.ToString().Trim().PadLeft(2, '0') + ":" + _Dt.Minute.ToString().Trim().PadLeft(2, '0') + ":" + _Dt.Second.ToString().Trim().PadLeft(2, '0');
+            return _Dt.Year.ToString().Trim() + "-" + _Dt.Month.ToString().Trim().PadLeft(2, '0') + "-" + _Dt.Day.ToString().Trim().PadLeft(2, '0') + "T" + _Dt.Hour.ToString().Trim().PadLeft(2, '0') + ":" + _Dt.Minute.ToString().Trim().PadLeft(2, '0') + ":" + _Dt.Second.ToString().Trim().PadLeft(2, '0');
         }
         /// <summary>
         /// Turns a value into a SQL literal; e.g. O'Brien gives 'O''Brien' and true gives 1.
@@ -240,8 +239,9 @@ namespace DTOSql
             { return "'" + TToCSQL((DateTime)Val) + "'"; }
             if (Val is Boolean)
             { return (((Boolean)Val) ? "1" : "0"); }
-            // Other types fall back to ToString; a null value throws here.
-            return Val.ToString();
+            // Other types fall back to ToString, numbers with a '.' decimal point whatever the
+            // culture; a null value throws here.
+            return Val is IFormattable ? ((IFormattable)Val).ToString(null, CultureInfo.InvariantCulture) : Val.ToString();
         }
         /// <summary>
         /// Table and condition are placed into the SQL text as given; Cond is a raw WHERE clause
@@ -271,50 +271,49 @@ namespace DTOSql
         {
             if (dbname != "")
             { dbname += "."; }
-            // TableExists is called without dbname here, so the check looks at the connection's
-            // current database even when dbname is given.
-            if (!TableExists(cn, "dataodyssey_roles"))
+            // TableExists gets dbname without its dot, so the check looks at that database.
+            if (!TableExists(cn, "dataodyssey_roles", dbname.TrimEnd('.')))
             {
                 // A new roles table gets an ADMINISTRATORS row at once, stamped with the current
                 // time.
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_roles (role char(20) not null default '',name char(150) not null default '',isadmin bit,created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([role] ASC));Create Index created on " + dbname + "dbo.dataodyssey_roles(created);Create Index updated on " + dbname + "dbo.dataodyssey_roles(updated);Insert Into " + dbname + "dbo.dataodyssey_roles (role,name,created,created_by) values ('ADMINISTRATORS','System Administrators','" + TToCSQL(DateTime.Now) + "','System')");
             }
-            if (!TableExists(cn, "dataodyssey_groups"))
+            if (!TableExists(cn, "dataodyssey_groups", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_groups ([group] char(20) not null default '',name char(150) not null default '',created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([group] ASC));Create Index created on " + dbname + "dbo.dataodyssey_groups(created);Create Index updated on " + dbname + "dbo.dataodyssey_groups(updated)");
             }
-            if (!TableExists(cn, "dataodyssey_users"))
+            if (!TableExists(cn, "dataodyssey_users", dbname.TrimEnd('.')))
             {
                 // User passwords go in pcrypt as varbinary(max).
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_users ([user] char(20) not null default '',pcrypt varbinary(max),name char(150) not null default '',[role] char(20),token uniqueidentifier,token_time datetime,email char(50),phone char(15),site varchar(max),created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([user] ASC));Create Index [role] on " + dbname + "dbo.dataodyssey_users([role]);Create Index created on " + dbname + "dbo.dataodyssey_users(created);Create Index updated on " + dbname + "dbo.dataodyssey_users(updated)");
             }
-            if (!TableExists(cn, "dataodyssey_user_roles"))
+            if (!TableExists(cn, "dataodyssey_user_roles", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_user_roles (id uniqueidentifier not null default NewId(),[user] char(20),role char(20),created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([id] ASC));Create Index [user] on " + dbname + "dbo.dataodyssey_user_roles([user]);Create Index role on " + dbname + "dbo.dataodyssey_user_roles(role);Create Index created on " + dbname + "dbo.dataodyssey_user_roles(created);Create Index updated on " + dbname + "dbo.dataodyssey_user_roles(updated)");
 
             }
-            if (!TableExists(cn, "dataodyssey_user_groups"))
+            if (!TableExists(cn, "dataodyssey_user_groups", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_user_groups (id uniqueidentifier not null default NewId(),[user] char(20),[group] char(20),created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([id] ASC));Create Index [user] on " + dbname + "dbo.dataodyssey_user_groups([user]);Create Index [group] on " + dbname + "dbo.dataodyssey_user_groups([group]);Create Index created on " + dbname + "dbo.dataodyssey_user_groups(created);Create Index updated on " + dbname + "dbo.dataodyssey_user_groups(updated)");
 
             }
-            if (!TableExists(cn, "dataodyssey_schemas"))
+            if (!TableExists(cn, "dataodyssey_schemas", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_schemas ([schema] char(20) not null default '',name char(150) not null default '',short_name char(50) not null default '',name_ru char(150) not null default '',short_name_ru char(50) not null default '',scripts varchar(max),type char(20),isadded bit,created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([schema] ASC));Create Index type on " + dbname + "dbo.dataodyssey_schemas(type);Create Index created on " + dbname + "dbo.dataodyssey_schemas(created);Create Index updated on " + dbname + "dbo.dataodyssey_schemas(updated)");
 
             }
-            if (!TableExists(cn, "dataodyssey_tables"))
+            if (!TableExists(cn, "dataodyssey_tables", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_tables ([schema] char(20),[table] char(100) not null default '',name char(150) not null default '',short_name char(50) not null default '',name_ru char(150) not null default '',short_name_ru char(50) not null default '',ismain bit,type char(20),primarykey char(100),code_expression varchar(max),name_expression varchar(max),short_expression varchar(max),new_class varchar(max),edit_class varchar(max),grid_class varchar(max),report_class varchar(max),scripts varchar(max),created datetime,isadded bit,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([table] ASC));Create Index [schema] on " + dbname + "dbo.dataodyssey_tables([schema]);Create Index [table] on " + dbname + "dbo.dataodyssey_tables([table]);Create Index created on " + dbname + "dbo.dataodyssey_tables(created);Create Index type on " + dbname + "dbo.dataodyssey_tables(type);Create Index updated on " + dbname + "dbo.dataodyssey_tables(updated)");
 
             }
-            if (!TableExists(cn, "dataodyssey_columns"))
+            if (!TableExists(cn, "dataodyssey_columns", dbname.TrimEnd('.')))
             {
                 // displayorder defaults to 333, the same value DTableColumn starts with.
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_columns (id uniqueidentifier not null default NewId(),[table] char(100),[column] char(100) not null default '',name char(150) not null default '',short_name char(50) not null default '',name_ru char(150) not null default '',short_name_ru char(50) not null default '',type char(15),displayorder int not null default 333,isadded bit,issystem bit,iskey bit,iscode bit,isname bit,isshort bit,isname_ru bit,isshort_ru bit,isnoadd bit,isnoedit bit,isnogrid bit,isnoreport bit,new_class varchar(max),edit_class varchar(max),grid_class varchar(max),report_class varchar(max),scripts varchar(max),created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([id] ASC));Create Index [table] on " + dbname + "dbo.dataodyssey_columns([table]);Create Index [column] on " + dbname + "dbo.dataodyssey_columns([column]);Create Index created on " + dbname + "dbo.dataodyssey_columns(created);Create Index type on " + dbname + "dbo.dataodyssey_columns(type);Create Index updated on " + dbname + "dbo.dataodyssey_columns(updated)");
 
             }
-            if (!TableExists(cn, "dataodyssey_associations"))
+            if (!TableExists(cn, "dataodyssey_associations", dbname.TrimEnd('.')))
             {
                 Execute(cn, "Create table " + dbname + "dbo.dataodyssey_associations (id uniqueidentifier not null default NewId(),table1 char(100),column1 char(100),end1 char(20),table2 char(100),column2 char(100),end2 char(20),scripts varchar(max),created datetime,created_by char(20),updated datetime,updated_by char(20), PRIMARY KEY CLUSTERED ([id] ASC));Create Index table1 on " + dbname + "dbo.dataodyssey_associations(table1);Create Index column1 on " + dbname + "dbo.dataodyssey_associations(column1);Create Index table2 on " + dbname + "dbo.dataodyssey_associations(table2);Create Index column2 on " + dbname + "dbo.dataodyssey_associations(column2);Create Index created on " + dbname + "dbo.dataodyssey_associations(created);Create Index updated on " + dbname + "dbo.dataodyssey_associations(updated)");
 
@@ -420,15 +419,15 @@ namespace DTOSql
             else if (tp.Equals(typeof(System.DateTimeOffset)))
             { return "datetimeoffset" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Decimal)))
-            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
+            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
             else if (tp.Equals(typeof(System.Double)))
-            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
+            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
             else if (tp.Equals(typeof(System.Int32)))
             { return "int" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Char[])))
             { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Single)))
-            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
+            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
             else if (tp.Equals(typeof(System.Int16)))
             { return "smallint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.TimeSpan)))

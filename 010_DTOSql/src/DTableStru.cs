@@ -96,9 +96,8 @@ namespace DTOSql
         {
             if (dbname != "")
             { dbname += "."; }
-            // The existence check uses the prefix match and ignores dbname, so a longer table
-            // sharing the prefix makes this take the alter path.
-            if (!DSql.TableExists(cn, table))
+            // The existence check looks for this exact table in dbname.
+            if (!DSql.TableExists(cn, table, dbname.TrimEnd('.')))
             {
                 String cls = "";
                 foreach (DTableColumn col in Columns)
@@ -130,7 +129,7 @@ namespace DTOSql
                 }
                 // The table name is upper-cased here and in the metadata, to match the case used
                 // in lookups in dataodyssey_tables.
-                cls = "Create Table " + dbname + "dbo." + table.Trim().ToUpper() + " (" + cls + ")";
+                cls = "Create Table " + dbname + "dbo.[" + table.Trim().ToUpper() + "] (" + cls + ")";
                 foreach (DTableColumn col in Columns)
                 {
                     if (col.index)
@@ -149,7 +148,7 @@ namespace DTOSql
                         // Existing columns are never altered or dropped; only missing ones are
                         // added, each with its optional index in the same batch.
                         if (ta.Columns.IndexOf(col.column.Trim().ToLower()) < 0)
-                        { DSql.Execute(cn, "Alter Table " + dbname + "dbo.[" + table.Trim().ToUpper() + "] Add " + col.column.Trim().ToLower() + " " + col.sqltype + ((col.len != null) ? "(" + col.len.ToString() + ((col.dec != null) ? "," + col.dec.ToString() : "") + ")" : "") + ((col.anull) ? "" : " NOT NULL") + ((col.def != null) ? " Default " + col.def : "") + ((col.index) ? ";Create Index [" + col.column.Trim().ToLower() + "] on " + dbname + "dbo.[" + table.Trim().ToUpper() + "]([" + col.column.Trim().ToLower() + "])" : "")); }
+                        { DSql.Execute(cn, "Alter Table " + dbname + "dbo.[" + table.Trim().ToUpper() + "] Add [" + col.column.Trim().ToLower() + "] " + col.sqltype + ((col.len != null) ? "(" + col.len.ToString() + ((col.dec != null) ? "," + col.dec.ToString() : "") + ")" : "") + ((col.anull) ? "" : " NOT NULL") + ((col.def != null) ? " Default " + col.def : "") + ((col.index) ? ";Create Index [" + col.column.Trim().ToLower() + "] on " + dbname + "dbo.[" + table.Trim().ToUpper() + "]([" + col.column.Trim().ToLower() + "])" : "")); }
                     }
                 }
             }
@@ -240,12 +239,14 @@ namespace DTOSql
                     rw["isname_ru"] = col.isname_ru;
                     rw["isshort_ru"] = col.isshort_ru;
                     rw["isnoadd"] = col.isnoadd;
+                    rw["isnoedit"] = col.isnoedit;
                     rw["isnogrid"] = col.isnogrid;
                     rw["isnoreport"] = col.isnoreport;
                     rw["new_class"] = col.new_class;
                     rw["edit_class"] = col.edit_class;
                     rw["grid_class"] = col.grid_class;
                     rw["report_class"] = col.report_class;
+                    rw["scripts"] = col.scripts;
                 }
                 DSql.SaveChanges(cn, ta);
             }

@@ -323,6 +323,7 @@ namespace SolveTro {
                     Key = "BuyerCustomizedInfo",
                     Description = "Buyer information for custom orders from the Amazon Custom program",
                     TypeName = "BuyerCustomizedInfo",
+                    IsType = true
                 },
                new SolrovexGetElementDescription() {
                     Key = "BuyerCustomizedInfo.InvoiceRequirement",
@@ -347,6 +348,7 @@ namespace SolveTro {
                 new SolrovexGetElementDescription() {
                     Key = "Title",
                     Description = "The name of the item",
+                    TypeName = "string",
                     IsEssential = true
                 },
                 new SolrovexGetElementDescription() {

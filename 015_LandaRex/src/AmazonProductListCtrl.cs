@@ -266,6 +266,7 @@ namespace LandaRex
             {
                 submitresult = value;
                 NotifyPropertyChanged("SubmitResult");
+                NotifyPropertyChanged("ErrorBGColor");
             }
         }
 

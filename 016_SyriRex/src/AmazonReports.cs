@@ -31,9 +31,9 @@ namespace SyriRex
 			request.MarketplaceIdList = new MarketplaceWebService.Model.IdList();
 			request.MarketplaceIdList.Id = new List<string>(new string[] { ent.MarketPlaceId });
 			request.ReportType = ReportType;
-			// From and To are not used; the request always covers everything from 1980 up to now.
-			request.StartDate = new DateTime(1980,1,1);
-			request.EndDate = DateTime.Now;
+			// The report covers the dates the caller asks for.
+			request.StartDate = From;
+			request.EndDate = To;
 			return request;
 		}
 
@@ -137,7 +137,12 @@ namespace SyriRex
 			if (client != null) {
 				MarketplaceWebService.Model.RequestReportRequest request = GetAmazonReportRequest( ent, ReportType, From, To);
 				if (request != null) {
-					MarketplaceWebService.Model.RequestReportResponse response = client.RequestReport( request );
+					MarketplaceWebService.Model.RequestReportResponse response;
+					try { response = client.RequestReport( request );
+					} catch (Exception fff) {
+						Message = "Couldn't request report: " + fff.Message;
+						return false;
+					}
 					if (response.IsSetRequestReportResult()) {
 						try {  
 							// A report ID in the first response lets the download start at once;
@@ -156,9 +161,9 @@ namespace SyriRex
 					}
 				}
 			}
-			// Also reached when the service returns no result, so true does not prove a report was
-			// downloaded.
-			return true;
+			// Reached when the service returns no result: no report was requested.
+			Message = "The service returned no report request.";
+			return false;
 		}
 
 		//--------------------------------------------------------
@@ -181,7 +186,12 @@ namespace SyriRex
 			while (loopc++ < 33) {			
 				MarketplaceWebService.Model.GetReportListRequest request = GetAmazonGetReportListRequest( ent, RequestId);
 				if (request != null) {
-					MarketplaceWebService.Model.GetReportListResponse response = client.GetReportList( request);
+					MarketplaceWebService.Model.GetReportListResponse response;
+					try { response = client.GetReportList( request);
+					} catch (Exception fff) {
+						Message = "Couldn't get report list: " + fff.Message;
+						return false;
+					}
 					if (response.IsSetGetReportListResult()){
 						if (response.GetReportListResult.ReportInfo != null) {
 							if (response.GetReportListResult.ReportInfo.Count > 0) {

@@ -137,6 +137,10 @@ namespace DalveDor {
             _erpsourcepropertieschanged(this);
         }
         private void _erpsourcepropertieschanged(DTOEntity ent) {
+            // A child entity not yet assigned has nothing to hand on.
+            if (ent == null) {
+                return;
+            }
             // Walks public properties by reflection, so a new source or child property is picked
             // up with no change here.
             PropertyInfo[] pro = ent.GetType().GetProperties();

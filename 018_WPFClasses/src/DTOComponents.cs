@@ -48,13 +48,13 @@ namespace WPFClasses
         {
           if (PreviousValue != Text)
           {
-            // Trimming before SetModified means the stored PreviousValue is the trimmed text, so a
-            // later focus cycle that only adds surrounding spaces still differs and reports again.
+            // Trimming comes before the report, so an edit that only adds surrounding spaces to
+            // the text is not reported.
             Text = Text.Trim();
             // The nearest IModifiableContainer ancestor is told of the change; when none is found
             // the edit is silently not reported.
             object parent = dtowpf.GetParentOfType(this, typeof(IModifiableContainer));
-            if (parent != null) { ((IModifiableContainer)parent).SetModified(s); }
+            if (parent != null && PreviousValue != Text) { ((IModifiableContainer)parent).SetModified(s); }
             // Updating the baseline after reporting stops the paired focus handler, and a repeat
             // leave without a new edit, from marking the container modified again.
             PreviousValue = Text;
@@ -73,7 +73,7 @@ namespace WPFClasses
           {
             Text = Text.Trim();
             object parent = dtowpf.GetParentOfType(this, typeof(IModifiableContainer));
-            if (parent != null) { ((IModifiableContainer)parent).SetModified(s); }
+            if (parent != null && PreviousValue != Text) { ((IModifiableContainer)parent).SetModified(s); }
             PreviousValue = Text;
           }
         }

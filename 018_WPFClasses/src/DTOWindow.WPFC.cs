@@ -252,9 +252,10 @@ namespace WPFClasses {
                 if (main != null) {
                     main.Children.Add(this.ValidationErrors);
                     if (main is Grid) {
-                        // A positive ErrorsRow is used as a column span.
+                        // A positive ErrorsRow is the row the box goes in, across all columns.
                         if (this.ErrorsRow > 0) {
-                            Grid.SetColumnSpan(this.ValidationErrors, this.ErrorsRow);
+                            Grid.SetRow(this.ValidationErrors, this.ErrorsRow);
+                            Grid.SetColumnSpan(this.ValidationErrors, 30);
                         }
                         else {
                             // With ErrorsRow 0 the box spans all rows. A negative value removes
@@ -517,7 +518,7 @@ namespace WPFClasses {
         /// </summary>
         public Object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if (parameter == null) {
-                return 0;
+                return false;
             }
             int s = (value == null || !(value is int) ? 1 : (int)value);
             int p = int.Parse(parameter.ToString());

@@ -102,12 +102,15 @@ namespace WPFClasses
             // DataContext is set so the menu item bindings below resolve against IsNewEnabled and
             // its siblings.
             DataContext = this;
-            // Clears the form and syncs the buttons once the control is loaded, after a subclass
-            // has finished building.
-            Loaded += (s, a) => {
+            // Clears the form and syncs the buttons when the control is first loaded, after a
+            // subclass has finished building. Later loads (e.g. a tab shown again) keep the document.
+            RoutedEventHandler firstLoad = null;
+            firstLoad = (s, a) => {
+                Loaded -= firstLoad;
                 Blank();
                 ShowStatus();
             };
+            Loaded += firstLoad;
 
             CMNew.Click += CMNew_Click;
             CMOpen.Click += CMOpen_Click;

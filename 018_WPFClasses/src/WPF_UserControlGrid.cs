@@ -78,7 +78,7 @@ namespace WPFClasses
                             WPF_UserControlGrid c = (WPF_UserControlGrid)d;
                         
                             //CONVERT VALUE
-                            string[] p = e.NewValue.ToString().Split(';');
+                            string[] p = (e.NewValue ?? "").ToString().Split(';');
                             
                             //FOR EACH PAIR
                             foreach (string ss in p)
@@ -144,7 +144,7 @@ namespace WPFClasses
                             WPF_UserControlGrid c = (WPF_UserControlGrid)d;
                         
                             //CONVERT VALUE
-                            string[] p = e.NewValue.ToString().Split(';');
+                            string[] p = (e.NewValue ?? "").ToString().Split(';');
                             
                             //FOR EACH PAIR
                             foreach (string ss in p)

@@ -57,8 +57,9 @@ namespace WPFClasses
             // class does not set here.
             LogOpCombo.SetBinding(ComboBox.TextProperty,new Binding("LogicalOperation") { Mode = BindingMode.TwoWay });
             // Recolours the group whenever the operation changes, since AND and OR use different
-            // gradients.
-            LogOpCombo.SelectionChanged += (s, a) => { PickOut(); };
+            // gradients. The event comes before the binding writes the text back, so the picked
+            // operation is taken from the selection.
+            LogOpCombo.SelectionChanged += (s, a) => { if (a.AddedItems.Count > 0) LogicalOperation = (string)a.AddedItems[0]; PickOut(); };
 
             VerticalAlignment = VerticalAlignment.Top;
             LinearGradientBrush gbrush = new LinearGradientBrush();
@@ -431,6 +432,9 @@ namespace WPFClasses
                 if ((o is Filter_Base) && ((Filter_Base)o).Visibility == Visibility.Visible)
                     {
                     Expression pexp = ((Filter_Base)o).GetExpression(parme);
+                    // A nested group with no visible conditions has no expression and adds nothing.
+                    if (pexp == null)
+                        continue;
                     if (ppath == null)
                         ppath = pexp;
                     else

@@ -26,6 +26,8 @@ namespace WPFClasses
             // it covers everything up to then.
             FromValue = DateTime.MinValue;
             ToValue = DateTime.Now;
+            // Reject before any Accept returns to this range.
+            _ToValue = ToValue;
             SPCondition.Children.Add(new Label() { Content = "From" });
             SPCondition.Children.Add(FromInp);
             SPCondition.Children.Add(new Label() { Content = "to" });
@@ -44,10 +46,10 @@ namespace WPFClasses
             // MinValue.
             if (Pi.PropertyType.Equals(typeof(DateTime?)))
                 Body = Expression.Invoke((Expression<Func<DateTime?, DateTime>>)(v => v == null ? DateTime.MinValue : v.Value), Body);
-            // A date picked in the picker carries a midnight time, so with an inclusive To only
-            // values at midnight on that day fall inside.
+            // A date picked in the picker carries a midnight time, so the range runs to the start of
+            // the next day and takes in the whole To day.
             BinaryExpression left = Expression.GreaterThanOrEqual(Body, Expression.Constant(FromValue));
-            BinaryExpression right = Expression.LessThanOrEqual(Body, Expression.Constant(ToValue));
+            BinaryExpression right = Expression.LessThan(Body, Expression.Constant(ToValue.Date.AddDays(1)));
             BinaryExpression body = Expression.AndAlso(left, right);
             if (CompOpCombo.SelectedIndex == 0)
                 return body;
@@ -75,6 +77,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
 

@@ -74,6 +74,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
 
@@ -138,6 +140,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
 

@@ -71,6 +71,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
 

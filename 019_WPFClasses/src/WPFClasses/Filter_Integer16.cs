@@ -77,6 +77,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
     }

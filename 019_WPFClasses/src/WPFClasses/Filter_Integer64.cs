@@ -70,6 +70,8 @@ namespace WPFClasses
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
 

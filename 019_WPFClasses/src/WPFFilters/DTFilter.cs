@@ -185,7 +185,7 @@ namespace WPFFilters
 
         public static readonly DependencyProperty ButtonTextProperty =
             DependencyProperty.Register("ButtonText", typeof(string), typeof(DTFilter_Control),
-                new FrameworkPropertyMetadata(null, (s, a) => { ((DTFilter_Control)s).CMFilter.Content = a.NewValue.ToString(); }));
+                new FrameworkPropertyMetadata(null, (s, a) => { ((DTFilter_Control)s).CMFilter.Content = (a.NewValue ?? "").ToString(); }));
 
 
         public Func<TableSourceTypeAndStructure> SetSource;

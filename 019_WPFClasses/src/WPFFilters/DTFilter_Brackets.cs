@@ -127,7 +127,9 @@ namespace WPFFilters
             SetRow(SPConditions, 1);
             LogicalOperation = "AND";
             LogOpCombo.SetBinding(ComboBox.TextProperty, new Binding("LogicalOperation") { Mode = BindingMode.TwoWay });
-            LogOpCombo.SelectionChanged += (s, a) => { PickOut(); };
+            // The event comes before the binding writes the text back, so the picked operation is
+            // taken from the selection.
+            LogOpCombo.SelectionChanged += (s, a) => { if (a.AddedItems.Count > 0) LogicalOperation = (string)a.AddedItems[0]; PickOut(); };
             VerticalAlignment = VerticalAlignment.Top;
             LinearGradientBrush brush = new LinearGradientBrush();
             brush.GradientStops.Add(new GradientStop(Color.FromArgb(255, 200, 255, 255), 0));
@@ -460,6 +462,8 @@ namespace WPFFilters
             if (xatr != null)
             {
                 LogicalOperation = xatr.Value;
+                // The loaded operation is the one Reject returns to.
+                _LogOp = LogicalOperation;
                 // The combo is bound to LogicalOperation, so it only shows the restored value
                 // after this notification.
                 NotifyPropertyChanged("LogicalOperation");

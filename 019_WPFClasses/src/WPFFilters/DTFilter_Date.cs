@@ -23,6 +23,7 @@ namespace WPFFilters
             // The range starts at MinValue and runs up to the current moment.
             FromValue = DateTime.MinValue;
             ToValue = DateTime.Now;
+            _ToValue = ToValue;
             SPCondition.Children.Add(new Label() { Content = "From" });
             SPCondition.Children.Add(FromInp);
             SPCondition.Children.Add(new Label() { Content = "to" });
@@ -195,6 +196,8 @@ namespace WPFFilters
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
         public override System.Xml.Linq.XElement ToXElement()

@@ -92,10 +92,11 @@ namespace WPFFilters
     public override void Reject()
     {
       base.Reject();
-      // No change notice is raised here, so the bound text boxes may keep showing the rejected
-      // values.
+      // The change notices below make the bound text boxes show the restored values.
       FromValue = _FromValue;
       ToValue = _ToValue;
+      NotifyPropertyChanged("FromValue");
+      NotifyPropertyChanged("ToValue");
     }
     public override XElement ToXElement()
     {

@@ -101,6 +101,8 @@ namespace WPFFilters
             base.Reject();
             FromValue = _FromValue;
             ToValue = _ToValue;
+            NotifyPropertyChanged("FromValue");
+            NotifyPropertyChanged("ToValue");
         }
 
         public override System.Xml.Linq.XElement ToXElement()

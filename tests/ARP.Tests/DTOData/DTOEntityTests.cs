@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using DTOData;
 using Xunit;
 namespace ARP.Tests.DTOData {
@@ -12,6 +14,11 @@ namespace ARP.Tests.DTOData {
             public string Secret { get; set; } = "";
             public string Note { get; set; } = "";
             public Inner Child { get; set; }
+        }
+        public class Typed : DTOEntity {
+            public DayOfWeek Day { get; set; }
+            public float Weight { get; set; }
+            public string Upper { get { return "X"; } }
         }
         [Fact]
         public void WrittenAndReadBackWithNestedEntity() {
@@ -34,6 +41,19 @@ namespace ARP.Tests.DTOData {
             back.FromXElement(xe);
             Assert.NotSame(child, back.Child);
             Assert.Equal("", back.Child.Code);
+        }
+        [Fact]
+        public void EnumFloatAndGetterOnlyReadBackUnderAnyCulture() {
+            var xe = new Typed { Day = DayOfWeek.Friday, Weight = 2.5f }.ToXElement();
+            var was = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                var back = new Typed();
+                back.FromXElement(xe);
+                Assert.Equal((DayOfWeek.Friday, 2.5f), (back.Day, back.Weight));
+                back.Clear();
+                Assert.Equal((DayOfWeek.Sunday, 0f), (back.Day, back.Weight));
+            } finally { CultureInfo.CurrentCulture = was; }
         }
         [Fact]
         public void ClearEmptiesValuesAndNestedInPlace() {

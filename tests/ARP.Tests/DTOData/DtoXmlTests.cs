@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -40,10 +41,14 @@ namespace ARP.Tests.DTOData {
         public void ExpandoCollectionWrittenAndReadBack() {
             dynamic a = new ExpandoObject();
             a.Name = "x"; a.Weight = 2.5; a.Price = 1.25m; a.Qty = 3; a.Id = Guid.NewGuid(); a.Note = null; a.On = true;
+            a.Day = DayOfWeek.Friday; a.Wait = TimeSpan.FromMinutes(90); a.Ratio = 0.5f;
             dynamic b = new ExpandoObject();
             b.Name = "y";
             var xe = DTOXml.OCollectionOfExpandoObjectToXElement(new object[] { a, b });
-            var back = DTOXml.OCollectionOfExpandoObjectFromXElement(xe);
+            var was = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            System.Collections.ObjectModel.ObservableCollection<object> back;
+            try { back = DTOXml.OCollectionOfExpandoObjectFromXElement(xe); } finally { CultureInfo.CurrentCulture = was; }
             Assert.Equal(2, back.Count);
             var ra = (IDictionary<string, object>)back[0];
             Assert.Equal((IDictionary<string, object>)a, ra);

@@ -44,6 +44,7 @@ namespace ARP.Tests.Entities {
         }
         [Fact]
         public void ERPSettingsHandedToRepricing() {
+            new ArPEntity().ERPSourcePropertiesChanged();   // no repricing settings yet: nothing to hand on
             var arp = new ArPEntity { Repricing = new SyleNo.AmazonRepricingConfigData(), ERPInputDir = "/data/in", ErrorsJournal = "log" };
             string changed = null;
             arp.Repricing.PropertyChanged += (s, a) => changed = a.PropertyName;

@@ -64,6 +64,9 @@ namespace ARP.Tests.Entities {
                 // a dotted member follows its composite parent
                 foreach (var d in l.Where(d => d.Key.Contains('.') && l.Any(p => p.IsType && d.Key.StartsWith(p.Key + "."))))
                     Assert.True(l.IndexOf(l.First(p => p.Key == d.Key.Split('.')[0])) < l.IndexOf(d));
+                // an entry with dotted members is flagged as a type; every entry has a type name
+                Assert.All(l.Where(p => l.Any(d => d.Key.StartsWith(p.Key + "."))), p => Assert.True(p.IsType, p.Key));
+                Assert.DoesNotContain(l, d => d.TypeName == null);
             }
             var shared = lists[0].Select(d => d.Key).Intersect(lists[1].Select(d => d.Key)).Intersect(lists[2].Select(d => d.Key));
             Assert.Equal(new[] { "AmazonOrderId" }, shared);

@@ -51,6 +51,15 @@ namespace ARP.Tests.MultiSrcWPF {
             Assert.Equal(msg, DMultiSrcWPF.ExecuteSqlCommand(tp, bad, "create table T_MSW_NEVER (n integer)"));
         }
 
+        [Fact]
+        public void AccessConnectionIsTried_NotReportedAsSuccess() {
+            // OLE DB runs on Windows only: here the attempt throws, but it must not answer "".
+            string r;
+            try { r = DMultiSrcWPF.TestConnection("msaccess", "Provider=NoSuch;Data Source=none.mdb"); }
+            catch (PlatformNotSupportedException) { r = null; }
+            Assert.NotEqual("", r);
+        }
+
         [Theory, InlineData("mysql"), InlineData("firebird")]
         public void FailingCommand_GivesProviderMessage(string tp) {
             const string sql = "drop table T_MSW_NO_SUCH_TABLE";
