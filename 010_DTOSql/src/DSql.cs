@@ -419,15 +419,15 @@ namespace DTOSql
             else if (tp.Equals(typeof(System.DateTimeOffset)))
             { return "datetimeoffset" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Decimal)))
-            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
+            { return "decimal(18,3)" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? ToSqlString(cl.DefaultValue) : "0")); }
             else if (tp.Equals(typeof(System.Double)))
-            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
+            { return "float" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? ToSqlString(cl.DefaultValue) : "0")); }
             else if (tp.Equals(typeof(System.Int32)))
             { return "int" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.Char[])))
             { return "varchar(max)" + (cl.AllowDBNull ? "" : " not null default '" + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "") + "'"); }
             else if (tp.Equals(typeof(System.Single)))
-            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? Convert.ToString(cl.DefaultValue, CultureInfo.InvariantCulture) : "0")); }
+            { return "real" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? ToSqlString(cl.DefaultValue) : "0")); }
             else if (tp.Equals(typeof(System.Int16)))
             { return "smallint" + (cl.AllowDBNull ? "" : " not null default " + (cl.DefaultValue != DBNull.Value ? cl.DefaultValue.ToString() : "0")); }
             else if (tp.Equals(typeof(System.TimeSpan)))
