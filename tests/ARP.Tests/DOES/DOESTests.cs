@@ -13,7 +13,7 @@ namespace ARP.Tests {
         static string Show(object v) {
             return v == null ? "null" : Convert.ToString(v, CultureInfo.InvariantCulture) + " " + v.GetType().Name;
         }
-        // The sample variables of AmazonRepricingConfig._GetInitExpr (001_SelveVia), copied.
+        // The sample variables of AmazonRepricingConfig._GetInitExpr (SelveVia), copied.
         static string GetInitExpr(bool mrg, bool final) =>
 $@"ASIN=""1840226994"";
 SKU=""635191245307638790"";
