@@ -5,7 +5,7 @@ using System;
 namespace SyleNo
 {
     /// <summary>
-    /// Second part of the repricing settings: the backing fields of the first part and the
+    /// Repricing settings: the backing fields of the whole class and the
     /// properties that the repricing panel binds, reads and writes.
     /// </summary>
     public partial class AmazonRepricingConfigData : DTOEntity
