@@ -25,7 +25,7 @@ namespace WPFClasses
         public override void Accept()
             {
             base.Accept();
-            _Yes = (bool)(Yes.IsChecked == true);
+            _Yes = Yes.IsChecked == true;
             }
 
         public override void Reject()
@@ -36,7 +36,7 @@ namespace WPFClasses
 
         public override string GetConditionDescription()
             {
-            return base.GetConditionDescription() + ((bool)(Yes.IsChecked == true) ? "Yes" : "No") ;
+            return base.GetConditionDescription() + (Yes.IsChecked == true ? "Yes" : "No") ;
             }
 
         /// <summary>
@@ -61,8 +61,8 @@ namespace WPFClasses
                     ,ppath);
                 }
             if (CompOpCombo.SelectedIndex == 0)
-                return Expression.Equal(ppath, Expression.Constant((bool)(Yes.IsChecked == true)));
-            return Expression.Equal(ppath, Expression.Constant((bool)(Yes.IsChecked == true ? false : true)));
+                return Expression.Equal(ppath, Expression.Constant(Yes.IsChecked == true));
+            return Expression.Equal(ppath, Expression.Constant(Yes.IsChecked == true ? false : true));
             }
         }
     }

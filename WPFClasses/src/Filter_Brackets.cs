@@ -93,21 +93,21 @@ namespace WPFClasses
             {
             if (Parent == null)
                 return;
-            var l0 = Parent;
+            var ancestor = Parent;
             // Walks up the logical tree past the StackPanel and other elements until it reaches a
             // group or runs out of parents.
-            while (l0 is FrameworkElement)
+            while (ancestor is FrameworkElement)
                 {
-                l0 = ((FrameworkElement)(l0)).Parent;
-                if (l0 == null || l0 is Filter_Brackets)
+                ancestor = ((FrameworkElement)(ancestor)).Parent;
+                if (ancestor == null || ancestor is Filter_Brackets)
                     break;
                 }
             // Only nested groups get indented; the root keeps its default margin.
-            if (l0 != null)
+            if (ancestor != null)
                 {
                 // Alternates the shade: under a 200 parent this becomes 77, otherwise it keeps its
                 // default of 200.
-                if (((Filter_Brackets)(l0)).bgc == 200)
+                if (((Filter_Brackets)(ancestor)).bgc == 200)
                     {
                     bgc = 77;
                     }
@@ -124,7 +124,7 @@ namespace WPFClasses
                 }
             else
                 {
-                gbrush.GradientStops.Add(new GradientStop(Color.FromArgb(255, (byte)bgc, 255, bgc), 0.0));
+                gbrush.GradientStops.Add(new GradientStop(Color.FromArgb(255, bgc, 255, bgc), 0.0));
                 gbrush.GradientStops.Add(new GradientStop(Color.FromArgb(255, 255, 255, 255), 1.0));
                 }
             Background = gbrush;
@@ -170,7 +170,7 @@ namespace WPFClasses
                     {
                     capt = EntityType.InvokeMember("GetHeader", BNDFLG, null, null, new object[] { pname }).ToString();
                     }
-                PtopertyListItem lit = new PtopertyListItem(pname, capt);
+                PropertyListItem lit = new PropertyListItem(pname, capt);
                 // A property whose caption is empty or blank is left out of the list.
                 if (capt.Trim() != "")
                     TreeOrItem.Items.Add(lit);
@@ -190,16 +190,16 @@ namespace WPFClasses
             /// </summary>
             public System.Windows.Window GetWindow()
                 {
-                ItemsControl l0 = ItemsControl.GetItemsOwner(this);
-                ItemsControl l1 = l0;
-                for (; l0 != null; l0=ItemsControl.GetItemsOwner(l0))
+                ItemsControl owner = ItemsControl.GetItemsOwner(this);
+                ItemsControl outermost = owner;
+                for (; owner != null; owner=ItemsControl.GetItemsOwner(owner))
                     {
-                    l1 = l0;
+                    outermost = owner;
                     }
                 // If there is no owner at all, it falls back to looking up the window from this
                 // node itself.
-                if (l1 != null)
-                    return dtowpf.GetForm(l1);
+                if (outermost != null)
+                    return dtowpf.GetForm(outermost);
                 return dtowpf.GetForm(this);
                 }
             }
@@ -207,13 +207,13 @@ namespace WPFClasses
         /// <summary>
         /// Leaf node for one scalar property; Prop is the property name, Capt the caption shown.
         /// </summary>
-        private class PtopertyListItem : FilterItem
+        private class PropertyListItem : FilterItem
             {
             public string Prop = "";
 
             public string Capt = "";
 
-            public PtopertyListItem(string prop, string capt)
+            public PropertyListItem(string prop, string capt)
                 {
                 Prop = prop;
                 Capt = capt;
@@ -331,12 +331,12 @@ namespace WPFClasses
                 }
             Filter_Base cnd = null;
             // The selection is cast to a leaf node; the Add button accepts any selected item.
-            string sprop = ((PtopertyListItem)ConditionsTree.SelectedItem).Prop;
+            string sprop = ((PropertyListItem)ConditionsTree.SelectedItem).Prop;
             var pnref = EntityType.GetProperty(sprop);
-            string scapt = ((PtopertyListItem)ConditionsTree.SelectedItem).Capt;
+            string scapt = ((PropertyListItem)ConditionsTree.SelectedItem).Capt;
             string spath = "";
             string spathdesc = "";
-            object par = ((PtopertyListItem)ConditionsTree.SelectedItem).Parent;
+            object par = ((PropertyListItem)ConditionsTree.SelectedItem).Parent;
             // For a field under a related entity, the property is looked up on that entity's type.
             if (par is NavigationPropertyItem)
                 pnref = ((NavigationPropertyItem)par).EntityType.GetProperty(sprop);

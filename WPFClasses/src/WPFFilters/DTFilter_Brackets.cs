@@ -43,13 +43,13 @@ namespace WPFFilters
             }
         }
         //-------------------------------------------------------------------------------------
-        class PtopertyListItem : FilterItem
+        class PropertyListItem : FilterItem
         {
             public string Prop = "";
             //-------------------------------------------------
             public string Capt = "";
             //---------------------------------------------------------------------------------------------
-            public PtopertyListItem(string prop, string capt)
+            public PropertyListItem(string prop, string capt)
             {
                 Prop = prop;
                 Capt = capt;
@@ -225,7 +225,7 @@ namespace WPFFilters
         {
             foreach (DTFilter_DTColumn item in DT.Columns)
             {
-                PtopertyListItem lis = new PtopertyListItem(item.ColumnName, string.IsNullOrWhiteSpace(item.Caption) ? item.ColumnName : item.Caption);
+                PropertyListItem lis = new PropertyListItem(item.ColumnName, string.IsNullOrWhiteSpace(item.Caption) ? item.ColumnName : item.Caption);
                 TreeOrItem.Items.Add(lis);
             }
         }
@@ -299,15 +299,15 @@ namespace WPFFilters
                 return;
             //---------------------------------------------------------------
             DTFilter_Base brnew = null;
-            string Prop = (ConditionsTree.SelectedItem as PtopertyListItem).Prop;
+            string Prop = (ConditionsTree.SelectedItem as PropertyListItem).Prop;
             DTFilter_DTColumn pr = DT.Columns.Where(w => w.ColumnName == Prop).FirstOrDefault();
-            string caption = (ConditionsTree.SelectedItem as PtopertyListItem).Capt;
+            string caption = (ConditionsTree.SelectedItem as PropertyListItem).Capt;
             string path = "";
             string pathcap = "";
             // Walks any NavigationPropertyItem ancestors to build a dotted path prefix and a " =>
             // " caption prefix. For a parent A and a column X, path is "A." and the label is "A =>
             // X".
-            object nprop = (ConditionsTree.SelectedItem as PtopertyListItem).Parent;
+            object nprop = (ConditionsTree.SelectedItem as PropertyListItem).Parent;
             if (nprop is NavigationPropertyItem)
             {
                 pr = (nprop as NavigationPropertyItem).DT.Columns.Where(w => w.ColumnName == Prop).FirstOrDefault();

@@ -79,9 +79,9 @@ namespace WPFFilters {
             // columns.
             Columns = new List<DTFilter_DTColumn>();
             foreach (XElement Xe in XEl.Elements("column")) {
-                DTFilter_DTColumn tmpr = new DTFilter_DTColumn();
-                tmpr.FromXElement(Xe);
-                Columns.Add(tmpr);
+                DTFilter_DTColumn Col = new DTFilter_DTColumn();
+                Col.FromXElement(Xe);
+                Columns.Add(Col);
             }
         }
     }
