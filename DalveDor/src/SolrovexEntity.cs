@@ -38,8 +38,7 @@ namespace DalveDor {
         /// </summary>
         public int iERPSourceType {
             get {
-                string chk = erpsourcetype;
-                switch (chk) {
+                switch (erpsourcetype) {
                     case "database":
                         return 2;
                     default:
