@@ -78,8 +78,8 @@ namespace SelveVia
             SetColumnSpan(ckFBA, 10);
 
             RowDefinitions.Add(new RowDefinition { Height = new GridLength(22) });
-            var lbFBA = new WPFLabelWithShadow { Text = "ERP products repricing settings:", Margin = new Thickness(-5,0,0,-5) };
-            Children.Add(lbFBA); SetRow(lbFBA, 1);
+            var lbERP = new WPFLabelWithShadow { Text = "ERP products repricing settings:", Margin = new Thickness(-5,0,0,-5) };
+            Children.Add(lbERP); SetRow(lbERP, 1);
 
             RowDefinitions.Add(new RowDefinition { Height = new GridLength(207) });
             Children.Add(ERPGrid); SetRow(ERPGrid, 2); SetColumnSpan(ERPGrid, 10);
@@ -558,7 +558,7 @@ return NewPrice-Fees-CostPrice;";
                                 // The rule has no reference to the panel, so the owning
                                 // AmazonRepricingConfig is found by walking up from the bound text
                                 // box. Its filter control is then cleared as well.
-                                var win = dtowpf.GetParentOfType((FrameworkElement)be.Target, typeof(AmazonRepricingConfig));
+                                var win = dtowpf.GetParentOfType(be.Target, typeof(AmazonRepricingConfig));
                                 if (win != null) ((AmazonRepricingConfig)win).ctrDefFilter.Clear();
                             }
                         }
