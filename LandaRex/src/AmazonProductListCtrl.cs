@@ -270,13 +270,13 @@ namespace LandaRex
             }
         }
 
-        private string subminmessage = "";
+        private string submitmessage = "";
         public string SubmitMessage
         {
-            get { return subminmessage; }
+            get { return submitmessage; }
             set
             {
-                subminmessage = value;
+                submitmessage = value;
                 NotifyPropertyChanged("SubmitMessage");
             }
         }
@@ -287,7 +287,7 @@ namespace LandaRex
         {
             get 
             {
-                string s = DTOSys.dto.NvlString(subminmessage, "");
+                string s = DTOSys.dto.NvlString(submitmessage, "");
                 s = s.Replace("\r", "  ");
                 s = s.Replace("\n", " ");
                 // "Ok " is added only when SubmitResult is exactly 1.
@@ -436,10 +436,10 @@ namespace LandaRex
 
                         DataTemplate dataTemplate = new DataTemplate(typeof(Image));
 
-                        FrameworkElementFactory stackfactory = new FrameworkElementFactory(typeof(Image));
-                        stackfactory.SetBinding(Image.SourceProperty, new Binding("Image"));
+                        FrameworkElementFactory imageFactory = new FrameworkElementFactory(typeof(Image));
+                        imageFactory.SetBinding(Image.SourceProperty, new Binding("Image"));
 
-                        dataTemplate.VisualTree = stackfactory;
+                        dataTemplate.VisualTree = imageFactory;
 
                         NewColumn.CellTemplate = dataTemplate;
 
