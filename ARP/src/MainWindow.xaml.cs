@@ -47,10 +47,9 @@ namespace ARP {
 						FilterIndex = 1,
 						Multiselect = false
 					};
-					var result = dlg.ShowDialog();
 					// ShowDialog returns a nullable bool, so cancel and dismissal both count as
 					// not true and end the application.
-					if (result != true) {
+					if (dlg.ShowDialog() != true) {
 						Close();
 						Application.Current.Shutdown();
 						return;
