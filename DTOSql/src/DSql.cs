@@ -325,12 +325,12 @@ namespace DTOSql
         /// </summary>
         public static void ReadTableStructures(SqlConnection cn, String uid)
         {
-            using (DataTable ta0 = Select(cn, "select * from dbo.dataodyssey_tables", ""))
-            using (DataTable ta1 = Select(cn, "select * from dbo.dataodyssey_columns", ""))
+            using (DataTable metaTables = Select(cn, "select * from dbo.dataodyssey_tables", ""))
+            using (DataTable metaColumns = Select(cn, "select * from dbo.dataodyssey_columns", ""))
             {
                 // SaveChanges needs a key on the filled table to update rows, so id is set as the
                 // key here.
-                ta1.PrimaryKey = new DataColumn[] { ta1.Columns["id"] };
+                metaColumns.PrimaryKey = new DataColumn[] { metaColumns.Columns["id"] };
                 using (DataTable ta = Select(cn, "Select * from INFORMATION_SCHEMA.COLUMNS", ""))
                 {
                     // The cast to String fails if TABLE_NAME is ever DBNull.
@@ -341,12 +341,12 @@ namespace DTOSql
                         if (tblnew.Trim().ToLower() == "dataodyssey_schemas" || tblnew.Trim().ToLower() == "dataodyssey_tables" || tblnew.Trim().ToLower() == "dataodyssey_columns" || tblnew.Trim().ToLower() == "dataodyssey_associations")
                         { continue; }
                         // Stored table names are upper case, so the lookup changes case to match.
-                        DataRow[] rws = ta0.Select("table='" + tblnew.Trim().ToUpper() + "'");
+                        DataRow[] rws = metaTables.Select("table='" + tblnew.Trim().ToUpper() + "'");
                         if (rws != null && rws.Count() > 0)
                         {
                             // "Where 1=2" returns no rows but full column types, which give the
                             // .NET type name written below.
-                            using (DataTable ta2 = Select(cn, "Select * from " + tblnew.Trim() + " Where 1=2", ""))
+                            using (DataTable shape = Select(cn, "Select * from " + tblnew.Trim() + " Where 1=2", ""))
                             {
                                 String table = tblnew.Trim().ToUpper();
                                 // displayorder counts from 1 in the order INFORMATION_SCHEMA
@@ -354,20 +354,20 @@ namespace DTOSql
                                 int ordDisp = 1;
                                 foreach (DataRow rw in ta.Select("TABLE_NAME='" + tblnew.Trim() + "'"))
                                 {
-                                    // Column names are stored in lower case; looking up the ta2
+                                    // Column names are stored in lower case; looking up the shape
                                     // column by that name relies on DataTable column lookup
                                     // ignoring case.
                                     String column = rw["COLUMN_NAME"].ToString().Trim().ToLower();
 
                                     rws = null;
-                                    rws = ta1.Select("table='" + table + "' and column='" + column + "'");
+                                    rws = metaColumns.Select("table='" + table + "' and column='" + column + "'");
 
                                     DataRow nrw = null;
                                     if (rws != null && rws.Count() > 0)
                                     { nrw = rws[0]; }
                                     else
                                     {
-                                        nrw = ta1.NewRow();
+                                        nrw = metaColumns.NewRow();
                                         nrw["id"] = Guid.NewGuid();
                                         nrw["table"] = table;
                                         nrw["column"] = column;
@@ -375,11 +375,11 @@ namespace DTOSql
                                         nrw["short_name"] = column;
                                         nrw["created"] = DateTime.Now;
                                         nrw["created_by"] = uid;
-                                        ta1.Rows.Add(nrw);
+                                        metaColumns.Rows.Add(nrw);
                                     }
                                     // Existing rows keep their names and flags; only type and
                                     // display order are overwritten.
-                                    nrw["type"] = ta2.Columns[column.Trim()].DataType.Name;
+                                    nrw["type"] = shape.Columns[column.Trim()].DataType.Name;
                                     nrw["displayorder"] = ordDisp;
                                     ordDisp++;
                                 }
@@ -389,7 +389,7 @@ namespace DTOSql
                 }
                 // One save writes all new and changed rows for every table in a single adapter
                 // update.
-                SaveChanges(cn, ta1);
+                SaveChanges(cn, metaColumns);
             }
         }
         /// <summary>
