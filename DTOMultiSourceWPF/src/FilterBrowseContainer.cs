@@ -62,8 +62,8 @@ namespace DTOMultiSourceWPF {
     }
     public string AddWhere = "";
     public virtual bool Select() {
-      DateTime dt = DateTime.Now;
-      DataTable dt2 = null; string SQL = "";
+      DateTime started = DateTime.Now;
+      DataTable data = null; string SQL = "";
       // With no filter, each engine gets its own row-limit syntax and identifier quoting, with
       // quote characters doubled in the table name.
       if (string.IsNullOrWhiteSpace(where)) {
@@ -76,7 +76,7 @@ namespace DTOMultiSourceWPF {
         else if (CN is FirebirdSql.Data.FirebirdClient.FbConnection){ SQL = "Select First 1000 * From \"" + tb.Replace("\"", "\"\"") + "\"" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " Where " + AddWhere); }
         else                                                       { SQL = "Select Top 1000 * from dbo.[" + tb.Replace("]", "]]") + "]" + (string.IsNullOrWhiteSpace(AddWhere) ? "" : " Where " + AddWhere); }
         try {
-          if (AddParms == null) { dt2 = DMultiSrc.Select(CN, SQL, ""); } else { dt2 = DMultiSrc.Select(CN, SQL, AddParms, ""); }
+          if (AddParms == null) { data = DMultiSrc.Select(CN, SQL, ""); } else { data = DMultiSrc.Select(CN, SQL, AddParms, ""); }
         } catch (Exception e) { MessageBox.Show("Couldn't select data! (" + e.Message + ")"); return false; }
       } else {
         try {
@@ -94,13 +94,13 @@ namespace DTOMultiSourceWPF {
             // other.
             if (string.IsNullOrWhiteSpace(wh)) { wh = AddWhere; } else { wh = "(" + wh + ") and (" + AddWhere + ")"; }
           }
-          dt2 = DMultiSrc.Select(CN, "Select * from " + DMultiSrc.TranTableName(CN, Table) + " Where " + wh, dap, "");
+          data = DMultiSrc.Select(CN, "Select * from " + DMultiSrc.TranTableName(CN, Table) + " Where " + wh, dap, "");
         } catch (Exception e) { MessageBox.Show("Couldn't select data! (" + e.Message + ")"); return false; }
       }
-      DGrid.ItemsSource = dt2.AsDataView();
+      DGrid.ItemsSource = data.AsDataView();
       // The time includes the query and the grid binding; for example, 250 ms shows as "0.25
       // seconds".
-      tbInfo.Text = dt2.Rows.Count.ToString() + " rows selected in " + (DateTime.Now - dt).TotalSeconds.ToString() + " seconds";
+      tbInfo.Text = data.Rows.Count.ToString() + " rows selected in " + (DateTime.Now - started).TotalSeconds.ToString() + " seconds";
       return true;
     }
     public string Table = "";
