@@ -134,9 +134,9 @@ namespace DTOOracle
                         }
                     }
                     // Creating the builder attaches it to the adapter, which lets Update generate
-                    // row commands; the variable is otherwise unused, but removing the line leaves
+                    // row commands; the instance needs no variable, but removing the line leaves
                     // Update without commands for changed rows.
-                    OracleCommandBuilder cb = new OracleCommandBuilder(da);
+                    new OracleCommandBuilder(da);
 
                     da.Update(Table);
                 }
