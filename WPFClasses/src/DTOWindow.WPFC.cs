@@ -380,7 +380,7 @@ namespace WPFClasses {
     public class ErrorsBox : Border, IDisposable {
         bool ready = false;
         Storyboard stbshow, stbhide;
-        bool showing = false, hidding = false;
+        bool showing = false, hiding = false;
 
         private void init() {
             // Set up once, on the first AddError.
@@ -409,12 +409,12 @@ namespace WPFClasses {
                 showing = false;
             };
             stbhide.Completed += delegate(object s, EventArgs a){
-                hidding = false;
+                hiding = false;
             };
             this.MouseEnter += delegate(object s, System.Windows.Input.MouseEventArgs a) {
                 if (!showing) {
                     showing = true;
-                    hidding = false;
+                    hiding = false;
                     // Both animations start from the current height, so reversing in mid-slide
                     // does not jump. A NaN height falls back to the far end of the slide.
                     if (!Double.IsNaN(this.ActualHeight)) ((DoubleAnimation)stbshow.Children[0]).From = this.ActualHeight;
@@ -423,8 +423,8 @@ namespace WPFClasses {
                 }
             };
             this.MouseLeave += delegate(object s, System.Windows.Input.MouseEventArgs a) {
-                if (!hidding) {
-                    hidding = true;
+                if (!hiding) {
+                    hiding = true;
                     showing = false;
                     if (!Double.IsNaN(this.ActualHeight)) ((DoubleAnimation)stbhide.Children[0]).From = this.ActualHeight;
                     else ((DoubleAnimation)stbhide.Children[0]).From = 22;
@@ -467,7 +467,7 @@ namespace WPFClasses {
                     }
                     // After jumping to the field the panel slides shut, and the hide is marked as
                     // already running.
-                    this.hidding = true;
+                    this.hiding = true;
                     stbhide.Begin(this);
                 }
             };

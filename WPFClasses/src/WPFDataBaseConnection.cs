@@ -145,12 +145,12 @@ namespace WPFClasses
                     // The host receives the type as text from WPFDatabaseType.IntToString, while
                     // the builder dialogs pass fixed names such as "mssql" or "oracle", so the
                     // host must accept both forms.
-                    string s2 = TestConnectionString(WPFDatabaseType.IntToString(DBType.DBTypeInt), ConnString.Text);
+                    string error = TestConnectionString(WPFDatabaseType.IntToString(DBType.DBTypeInt), ConnString.Text);
                     // A null or whitespace result means success; any other text is shown as the
                     // error. With no TestConnectionString set, the button shows nothing at all.
-                    if (!string.IsNullOrWhiteSpace(s2))
+                    if (!string.IsNullOrWhiteSpace(error))
                     {
-                        MessageBox.Show(s2);
+                        MessageBox.Show(error);
                         return;
                     }
                     MessageBox.Show("Ok");
@@ -280,19 +280,19 @@ namespace WPFClasses
                         }
                         // Only the file path varies; it is trimmed but inserted as is, so a path
                         // containing a semicolon would split the Data Source value.
-                        string s2 = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + MDB.Text.Trim() + ";Persist Security Info=False;";
+                        string cs = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + MDB.Text.Trim() + ";Persist Security Info=False;";
                         // With no tester attached the built string is accepted without a check; a
                         // non-blank result keeps the dialog open.
                         if (TestConnectionString != null)
                         {
-                            string s3 = TestConnectionString("msaccess", s2);
-                            if (!string.IsNullOrWhiteSpace(s3))
+                            string error = TestConnectionString("msaccess", cs);
+                            if (!string.IsNullOrWhiteSpace(error))
                             {
-                                System.Windows.MessageBox.Show(s3);
+                                System.Windows.MessageBox.Show(error);
                                 return;
                             }
                         }
-                        ConnString.Text = s2;
+                        ConnString.Text = cs;
                         // Writing Text from code does not push the value through a binding whose
                         // trigger is focus loss, so the source is updated explicitly here; when
                         // ConnString has no binding on Text, be is null and only the control
@@ -442,19 +442,19 @@ namespace WPFClasses
                             System.Windows.MessageBox.Show("Select or enter FDB/GDB file name!"); GDB.Focus();
                             return;
                         }
-                        string s2 = "User=" + UID5.Text.Trim() + ";Password=" + PWD5.Password.Trim() + ";Database="
+                        string cs = "User=" + UID5.Text.Trim() + ";Password=" + PWD5.Password.Trim() + ";Database="
                             + GDB.Text.Trim() + ";DataSource=" + sn5.Text.Trim();
                         // Same rule as above: only a blank result from the host counts as success.
                         if (TestConnectionString != null)
                         {
-                            string s3 = TestConnectionString("firebird", s2);
-                            if (!string.IsNullOrWhiteSpace(s3))
+                            string error = TestConnectionString("firebird", cs);
+                            if (!string.IsNullOrWhiteSpace(error))
                             {
-                                System.Windows.MessageBox.Show(s3);
+                                System.Windows.MessageBox.Show(error);
                                 return;
                             }
                         }
-                        ConnString.Text = s2;
+                        ConnString.Text = cs;
                         // Same explicit source update as in the Access builder; without it a
                         // focus-lost binding would keep the old string.
                         var be = ConnString.GetBindingExpression(TextBox.TextProperty);//updates binding
@@ -737,10 +737,10 @@ namespace WPFClasses
                         }
                         if (TestConnectionString != null)
                         {
-                            string s2 = TestConnectionString(cc, cs);
-                            if (!string.IsNullOrWhiteSpace(s2))
+                            string error = TestConnectionString(cc, cs);
+                            if (!string.IsNullOrWhiteSpace(error))
                             {
-                                System.Windows.MessageBox.Show(s2);
+                                System.Windows.MessageBox.Show(error);
                                 return;
                             }
                         }

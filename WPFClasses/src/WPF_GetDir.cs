@@ -66,8 +66,7 @@ namespace WPFClasses
 
                 dlg.FileName = "Folder Selection";
 
-                var title = "Select folder";
-                dlg.Title = title;
+                dlg.Title = "Select folder";
                 var res = dlg.ShowDialog();
 
                 if (res == true && !String.IsNullOrWhiteSpace(dlg.FileName))

@@ -76,7 +76,7 @@ namespace WPFClasses
                                 //this UserControl uses the surrounding grids context for display
                                 c.DataViewContainer.SetBinding(
                                     dp: Grid.DataContextProperty, binding:
-                                    new Binding((string)args.NewValue.ToString()));
+                                    new Binding(args.NewValue.ToString()));
                             }
                         })));
         
@@ -90,7 +90,7 @@ namespace WPFClasses
         public virtual void BindToView(string VName)
         {
             DataViewContainer.SetBinding(Grid.DataContextProperty,
-                   new Binding((string)VName));
+                   new Binding(VName));
         }
         public virtual void DataViewContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {

@@ -215,7 +215,7 @@ namespace WPFClasses
                                 //this UserControl uses the surrounding grids context for display
                                 c.DataViewContainer.SetBinding(
                                     dp: Grid.DataContextProperty, binding:
-                                    new Binding((string)args.NewValue.ToString()));
+                                    new Binding(args.NewValue.ToString()));
                             }
                         })));
         
@@ -243,7 +243,7 @@ namespace WPFClasses
         public virtual void BindToView(string VName)
         {
             DataViewContainer.SetBinding(Grid.DataContextProperty,
-                   new Binding((string)VName));
+                   new Binding(VName));
         }
         /// <summary>
         /// An override that skips this base call stops DisplayControls from running.
