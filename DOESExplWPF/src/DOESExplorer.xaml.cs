@@ -99,7 +99,7 @@ namespace DOESExplWPF
 				GObjects.AutoGenerateColumns = false;
 				return true;
 			}
-			var _vars = from vars in ((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Objects).Table where vars != null select 
+			var _vars = from vars in oDoes.Stack[Stack.SelectedIndex].Objects.Table where vars != null select 
 				new DOESNameTableElementShow { Name = vars.Name, Type = _GetType(vars.Object), Local = vars.Local, Value = _GetValue(vars.Object) };
 
 			// Columns are generated from DOESNameTableElementShow properties only when there are
@@ -120,13 +120,13 @@ namespace DOESExplWPF
 		public bool FunctionsRefresh()
 		{
 			// A frame with no function table shows an empty grid.
-			if(Stack.SelectedIndex < 0 || Stack.SelectedIndex >= Stack.Items.Count || ((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Functions).Table == null)
+			if(Stack.SelectedIndex < 0 || Stack.SelectedIndex >= Stack.Items.Count || oDoes.Stack[Stack.SelectedIndex].Functions.Table == null)
 			{
 				GFunctions.ItemsSource = null;
 				GFunctions.AutoGenerateColumns = false;
 				return true;
 			}
-			var _funcs = from func in ((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Functions).Table where func != null select new DOESFuncTableElementShow{ Name = func.Name, Args = ((DOESFunction)func.Object).GetParmStr()};
+			var _funcs = from func in oDoes.Stack[Stack.SelectedIndex].Functions.Table where func != null select new DOESFuncTableElementShow{ Name = func.Name, Args = ((DOESFunction)func.Object).GetParmStr()};
 
 			if(_funcs.Count() > 0)
 			{
@@ -427,7 +427,7 @@ namespace DOESExplWPF
 				return;
 
 			// The table row is found by name, so the grid shows only a copy of each entry.
-			Object _obj = ((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Objects).Table[((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Objects).Find(((DOESNameTableElementShow)e.AddedItems[0]).Name)].Object;
+			Object _obj = oDoes.Stack[Stack.SelectedIndex].Objects.Table[oDoes.Stack[Stack.SelectedIndex].Objects.Find(((DOESNameTableElementShow)e.AddedItems[0]).Name)].Object;
 			_ShowObjectMembers(_obj,((DOESNameTableElementShow)e.AddedItems[0]).Name);
 		}
 		private void _ShowObjectMembers(object _obj,string _Name)
@@ -454,13 +454,13 @@ namespace DOESExplWPF
 			if(e.AddedItems == null || e.AddedItems.Count == 0)
 				return;
 
-			DOESFunction _func = (DOESFunction)((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Functions).Table[((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Functions).Find(((DOESFuncTableElementShow)e.AddedItems[0]).Name)].Object;
+			DOESFunction _func = (DOESFunction)oDoes.Stack[Stack.SelectedIndex].Functions.Table[oDoes.Stack[Stack.SelectedIndex].Functions.Find(((DOESFuncTableElementShow)e.AddedItems[0]).Name)].Object;
 			FCode.Text = _func.Code;
 		}
 
 		private void PurgeObjects_Click(object sender, RoutedEventArgs e)
 		{
-			((DOESNameTable)oDoes.Stack[Stack.SelectedIndex].Objects).Purge();
+			oDoes.Stack[Stack.SelectedIndex].Objects.Purge();
 		}
 	}
 	public class DOESNameTableElementShow

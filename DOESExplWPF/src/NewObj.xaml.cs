@@ -28,7 +28,7 @@ namespace DOESExplWPF
             // Tag marks what a node is: 0 for a group header that cannot be chosen as a type, 1
             // for a common built-in type, 2 for a type found in a loaded assembly.
             ICommon.Tag = 0;
-            IAssembliers.Tag = 0;
+            IAssemblies.Tag = 0;
 
             // Each common type is added as an empty item and then filled through the last index,
             // so the item being set is always the one just added.
@@ -97,8 +97,8 @@ namespace DOESExplWPF
             // later will not appear until a new dialog is opened.
             foreach (System.Reflection.Assembly asbl in AppDomain.CurrentDomain.GetAssemblies())
             {
-                IAssembliers.Items.Add(new TreeViewItem());
-                TreeViewItem tvi = IAssembliers.Items.GetItemAt(IAssembliers.Items.Count - 1) as TreeViewItem;
+                IAssemblies.Items.Add(new TreeViewItem());
+                TreeViewItem tvi = IAssemblies.Items.GetItemAt(IAssemblies.Items.Count - 1) as TreeViewItem;
                 tvi.Header = asbl.FullName;
                 tvi.Foreground = Brushes.Green;
                 // Tag 0 means that selecting an assembly node does not overwrite the Type box.
